@@ -78,8 +78,8 @@ public class Crate : MonoBehaviour
         {
             GameObject powerUp;
 
-            // NONE means a random power-up from the library.
-            if (this.predefinedPowerUp == PowerUp.powerUpType.NONE)
+            // RANDOM means a random power-up from the library.
+            if (this.predefinedPowerUp == PowerUp.powerUpType.RANDOM)
             {
                 powerUp = PowerUpLibrary.powerUpLibrary.GetRandomPowerUp();
             }

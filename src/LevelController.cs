@@ -457,7 +457,7 @@ public class LevelController : MonoBehaviour
 
     void PredefinedPowerUp(GameObject go, PowerUp.powerUpType type)
     {
-        if (go.GetComponent<FlyingPig>() && type != PowerUp.powerUpType.NONE)
+        if (go.GetComponent<FlyingPig>() && type != PowerUp.powerUpType.RANDOM)
         {
                 go.GetComponent<FlyingPig>().type = type;
         }

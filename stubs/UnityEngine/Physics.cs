@@ -1,0 +1,190 @@
+// Stand-in of the game engine for building and running the game here: plain 2D physics with contacts and no collision response.
+namespace UnityEngine
+{
+    public enum ForceMode2D { Force, Impulse }
+
+    public sealed class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float gravityScale = 1f;
+        public bool isKinematic;
+        public float mass = 1f;
+        [NonSerialized] Vector2 force;
+        [NonSerialized] Vector2? moveTo;
+
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (isKinematic) return;
+            if (mode == ForceMode2D.Impulse) velocity += force / mass;
+            else this.force += force;
+        }
+
+        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) =>
+            AddForce(transform.rotation * (Vector3)relativeForce, mode);
+
+        public void MovePosition(Vector2 position) => moveTo = position;
+
+        /// <summary>Gravity and forces over mass into velocity, velocity into position; a kinematic body moves only by velocity and MovePosition.</summary>
+        internal void Step(float dt)
+        {
+            if (!isKinematic) velocity += (Physics2D.gravity * gravityScale + force / mass) * dt;
+            force = Vector2.zero;
+            Vector3 p = transform.position;
+            if (moveTo is Vector2 target) transform.position = new Vector3(target.x, target.y, p.z);
+            else if (velocity.x != 0 || velocity.y != 0) transform.position = new Vector3(p.x + velocity.x * dt, p.y + velocity.y * dt, p.z);
+            moveTo = null;
+        }
+    }
+
+    public abstract class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+
+        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+
+        internal Vector2 Center => transform.TransformPoint(offset);
+
+        internal abstract bool OverlapPoint(Vector2 point);
+
+        internal bool Overlaps(Collider2D other)
+        {
+            if (this is CircleCollider2D c && other is CircleCollider2D d)
+                return Vector2.Distance(c.Center, d.Center) < c.WorldRadius + d.WorldRadius;
+            if (this is BoxCollider2D a && other is BoxCollider2D b)
+            {
+                Vector2 ea = a.Extents, eb = b.Extents, delta = a.Center - b.Center;
+                return Mathf.Abs(delta.x) < ea.x + eb.x && Mathf.Abs(delta.y) < ea.y + eb.y;
+            }
+            BoxCollider2D box = this as BoxCollider2D ?? (BoxCollider2D)other;
+            CircleCollider2D circle = this as CircleCollider2D ?? (CircleCollider2D)other;
+            Vector2 bc = box.Center, e = box.Extents, cc = circle.Center;
+            Vector2 nearest = new Vector2(Mathf.Clamp(cc.x, bc.x - e.x, bc.x + e.x), Mathf.Clamp(cc.y, bc.y - e.y, bc.y + e.y));
+            return Vector2.Distance(nearest, cc) < circle.WorldRadius;
+        }
+    }
+
+    public sealed class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+
+        internal Vector2 Extents
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Vector2(Mathf.Abs(size.x * s.x) / 2f, Mathf.Abs(size.y * s.y) / 2f);
+            }
+        }
+
+        internal override bool OverlapPoint(Vector2 point)
+        {
+            Vector2 c = Center, e = Extents;
+            return Mathf.Abs(point.x - c.x) <= e.x && Mathf.Abs(point.y - c.y) <= e.y;
+        }
+    }
+
+    public sealed class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+
+        internal float WorldRadius
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
+            }
+        }
+
+        internal override bool OverlapPoint(Vector2 point) => Vector2.Distance(point, Center) <= WorldRadius;
+    }
+
+    public sealed class Collision2D
+    {
+        public readonly Collider2D collider;
+
+        internal Collision2D(Collider2D collider) { this.collider = collider; }
+
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+        public Rigidbody2D rigidbody => collider.attachedRigidbody;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider;
+        public Vector2 point;
+        public Transform transform => collider.transform;
+    }
+
+    public static class Physics2D
+    {
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+        internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static List<Collider2D> Live()
+        {
+            List<Collider2D> live = new List<Collider2D>();
+            foreach (Component c in Engine.components)
+                if (c is Collider2D col && col.live && !col.destroyed) live.Add(col);
+            return live;
+        }
+
+        /// <summary>Moves the bodies, then sends enter and stay messages for the overlapping pairs that have a body.</summary>
+        internal static void Step(float dt)
+        {
+            foreach (Component c in Engine.components.ToArray())
+                if (c is Rigidbody2D body && !body.destroyed && body.gameObject.activeInHierarchy) body.Step(dt);
+            List<Collider2D> cols = Live();
+            Rigidbody2D[] bodies = cols.Select(c => c.attachedRigidbody).ToArray();
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < cols.Count; i++)
+                for (int j = i + 1; j < cols.Count; j++)
+                {
+                    Collider2D a = cols[i], b = cols[j];
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
+                    if (ra is null && rb is null || ReferenceEquals(ra, rb) || !a.live || !b.live || !a.Overlaps(b)) continue;
+                    bool was = contacts.Contains((a, b));
+                    now.Add((a, b));
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        string message = was ? "OnTriggerStay2D" : "OnTriggerEnter2D";
+                        Deliver(a, message, b);
+                        Deliver(b, message, a);
+                    }
+                    else if (!was && (ra is not null && !ra.isKinematic || rb is not null && !rb.isKinematic))
+                    {
+                        Deliver(a, "OnCollisionEnter2D", new Collision2D(b));
+                        Deliver(b, "OnCollisionEnter2D", new Collision2D(a));
+                    }
+                }
+            contacts = now;
+        }
+
+        static void Deliver(Collider2D to, string message, object other)
+        {
+            if (!to.live || to.destroyed) return;
+            foreach (Component c in to.gameObject.components.ToArray())
+                if (c is MonoBehaviour b && !b.destroyed) Engine.Call(b, message, other, true);
+        }
+
+        /// <summary>Only the zero-distance test at a point is supported: the colliders there on the mask's layers.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) =>
+            Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.OverlapPoint(origin))
+                .Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
+    }
+
+    public static partial class Engine
+    {
+        /// <summary>A mouse click at a world point: OnMouseDown to the newest object there whose collider holds the point and that takes it.</summary>
+        public static void Click(Vector2 worldPoint)
+        {
+            Collider2D hit = Physics2D.Live().LastOrDefault(c => c.OverlapPoint(worldPoint) &&
+                c.gameObject.components.Any(b => b is MonoBehaviour m && Find(m.GetType(), "OnMouseDown", false) is not null));
+            if (hit is null) return;
+            foreach (Component c in hit.gameObject.components.ToArray())
+                if (c is MonoBehaviour b && !b.destroyed) Call(b, "OnMouseDown");
+        }
+    }
+}
