@@ -28,6 +28,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
         public static void DontDestroyOnLoad(Object obj) => Engine.RootOf(obj).persistent = true;
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
+            Engine.components.Where(c => !c.destroyed && (includeInactive || c.gameObject.activeInHierarchy)).OfType<T>().ToArray();
+
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Engine.Instantiate(original, position, rotation);

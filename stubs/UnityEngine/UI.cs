@@ -62,6 +62,7 @@ namespace UnityEngine.UI
 
     public sealed class Button : Behaviour
     {
+        [Serializable]
         public sealed class ButtonClickedEvent : UnityEvent { }
 
         public bool interactable = true;
