@@ -13,7 +13,7 @@ public class Goblet : Monster
 
     private bool lying = false;
     private bool attacking = false;
-    private bool waitingForTarget = false;
+    private bool waitingForTarget = true;
     private bool attackHerrmann = false;
 
     private float checkForEnemyCooldown = 0;
@@ -39,8 +39,7 @@ public class Goblet : Monster
         // only starts attacking on the next frame.
         Attack();
         TryToStandUp();
-        // waitingForTarget is never set to true in this class, so this check and FindTarget only
-        // run if a base class or outside code sets it.
+        // waitingForTarget starts true, so the first update chooses a target through FindTarget.
         PeriodicallyCheckForTarget();
     }
 

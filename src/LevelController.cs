@@ -138,6 +138,7 @@ public class LevelController : MonoBehaviour
 		InGameUI.ui.UpdatePigAmount ();		
 
 		status = Status.STARTING;
+		StartCoroutine (RageBarAutoFill ());
 	}
 
 	void Update ()

@@ -21,7 +21,7 @@ public class LevelRating : MonoBehaviour {
 	}
     void CheckBonus()
     {
-        ShowButtons();
+        NoPigTouched();
     }
 
     /// <summary>

@@ -18,7 +18,9 @@ public class MonsterCrate : MonoBehaviour {
 	}
 
 	void Open() {
-
+		anim.SetTrigger("open");
+		Instantiate(monsterToSpawn[Random.Range(0, monsterToSpawn.Count)], transform.position, Quaternion.identity);
+		Destroy(gameObject, 1f);
 	}
 
 	void OnTriggerEnter2D(Collider2D collision) {

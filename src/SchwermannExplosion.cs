@@ -21,6 +21,7 @@ public class SchwermannExplosion : MonoBehaviour
 		Time.timeScale = 1;
 		Instantiate(EffectLibrary.effectLibrary.GetEffectByName("AxeplosionEffect"), new Vector2(transform.position.x, transform.position.y - 0.75f), Quaternion.identity);
 		StartCoroutine(Explosions());
+		StartCoroutine(LightningEffects());
 		AudioPlayer.audioPlayer.PlaySound(transplosionSound, 1);
 		anim.SetTrigger("Explode");
 	}

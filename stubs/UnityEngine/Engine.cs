@@ -278,6 +278,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             Time.frameCount = 0;
             Time.unscaledTime = 0;
+            exceptions = 0;
             Input.Clear();
             Physics2D.contacts.Clear();
         }
