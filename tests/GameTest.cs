@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the program afresh at a scene of the host, with its progress in a temporary
+/// folder and the random numbers seeded, and drives it with the commands' input.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataPath = Directory.CreateTempSubdirectory().FullName;
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = dataPath;
+        UnityEngine.Random.InitState(7);
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        Directory.Delete(dataPath, true);
+    }
+
+    protected static void Start(int scene) => Host.Start(scene);
+
+    /// <summary>Starts scene 3 or 4 at the level with that id, as the world map's start button does.</summary>
+    protected static void StartLevel(int levelId, int scene = 3)
+    {
+        Host.Start(1);
+        PlayerData.data.currentLevel = LevelData.All().First(l => l.levelId == levelId);
+        SceneManager.LoadScene(scene);
+        Engine.Frame();
+    }
+
+    protected static void Wait(float seconds) => Engine.Run(seconds);
+
+    /// <summary>Runs frames until the condition holds; fails after the given seconds.</summary>
+    protected static void WaitFor(Func<bool> condition, float seconds, string what)
+    {
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            if (condition())
+            {
+                return;
+            }
+            Engine.Frame();
+        }
+        Assert.Fail("timed out waiting for " + what);
+    }
+
+    protected static GameObject Active(string name) =>
+        Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name);
+
+    protected static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
+
+    protected static string TextOf(string name) =>
+        Object.FindObjectsOfType<UnityEngine.UI.Text>().Last(t => t.name == name).text;
+
+    /// <summary>Clones a prefab of the current scene into play.</summary>
+    protected static GameObject Spawn(string prefab, float x, float y) =>
+        Object.Instantiate(Object.FindObjectsOfType<Transform>(true).First(t => t.name == prefab && !t.gameObject.activeInHierarchy).gameObject,
+            new Vector3(x, y, 0), Quaternion.identity);
+}
