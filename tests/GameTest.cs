@@ -23,10 +23,13 @@ public abstract class GameTest : IDisposable
         UnityEngine.Random.InitState(7);
     }
 
+    /// <summary>The game's code threw nothing along the way.</summary>
     public void Dispose()
     {
+        int exceptions = Engine.exceptions;
         Engine.Reset();
         Directory.Delete(dataPath, true);
+        Assert.Equal(0, exceptions);
     }
 
     protected static void Start(int scene) => Host.Start(scene);
