@@ -60,7 +60,7 @@ public static class Host
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    /// <summary>Presses the active button of that name, then runs a frame.</summary>
+    /// <summary>Presses the active button of that name in the next frame, before its updates.</summary>
     public static void Click(string name)
     {
         Button button = Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name && b.interactable && b.enabled);
@@ -69,16 +69,14 @@ public static class Host
             print("no button " + name);
             return;
         }
-        button.onClick.Invoke();
-        Engine.Frame();
+        Engine.Frame(input: button.onClick.Invoke);
     }
 
-    /// <summary>Clicks the mouse at a world point, then runs a frame.</summary>
+    /// <summary>Clicks the mouse at a world point in the next frame, before its updates.</summary>
     public static void Tap(float x, float y)
     {
         Aim(x, y);
-        Engine.Click(new Vector2(x, y));
-        Engine.Frame();
+        Engine.Frame(input: () => Engine.Click(new Vector2(x, y)));
     }
 
     public static void Aim(float x, float y)

@@ -59,6 +59,43 @@ public abstract class GameTest : IDisposable
         Assert.Fail("timed out waiting for " + what);
     }
 
+    /// <summary>
+    /// Plays a level as a player would until the condition holds: takes the coins at each booster
+    /// selection, closes a tutorial by its target or its button, and throws at the nearest monster.
+    /// </summary>
+    protected static void Play(Func<bool> until, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !until(); i++)
+        {
+            PlayerInteraction target = All<PlayerInteraction>().FirstOrDefault();
+            Monster nearest = All<Monster>().Where(m => !m.dead && m.tag == "Monster")
+                .OrderBy(m => Mathf.Abs(m.transform.position.x)).FirstOrDefault();
+            if (InGameUI.ui.boosterSelection.activeSelf)
+            {
+                Host.Click("d");
+            }
+            else if (target)
+            {
+                Host.Tap(target.transform.position.x, target.transform.position.y);
+            }
+            else if (Active("OK"))
+            {
+                Host.Click("OK");
+            }
+            else
+            {
+                if (nearest)
+                {
+                    Host.Aim(nearest.transform.position.x, nearest.transform.position.y);
+                }
+                Input.SetButton("Fire1", nearest);
+                Engine.Frame();
+            }
+        }
+        Input.SetButton("Fire1", false);
+        Assert.True(until(), "the level did not get there in time");
+    }
+
     protected static GameObject Active(string name) =>
         Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name);
 

@@ -289,8 +289,8 @@ namespace UnityEngine
             for (int i = 0, n = (int)MathF.Round(seconds * 60f); i < n; i++) Frame();
         }
 
-        /// <summary>One frame: starts, fixed steps with physics, Update, coroutines, invokes, animation, LateUpdate, then removals and scene loads.</summary>
-        public static void Frame(float realDelta = 1f / 60f)
+        /// <summary>One frame: starts, fixed steps with physics, the host's input (clicks), Update, coroutines, invokes, animation, LateUpdate, then removals and scene loads.</summary>
+        public static void Frame(float realDelta = 1f / 60f, Action input = null)
         {
             Time.frameCount++;
             Time.unscaledTime += realDelta;
@@ -307,6 +307,7 @@ namespace UnityEngine
             }
             Time.Set(time, (float)scaled);
             RunStarts();
+            if (input is not null) Guard(input);
             Send("Update");
             foreach (Coroutine co in coroutines.ToArray())
             {
