@@ -41,6 +41,7 @@ public abstract class GameTest : IDisposable
         PlayerData.data.currentLevel = LevelData.All().First(l => l.levelId == levelId);
         SceneManager.LoadScene(scene);
         Engine.Frame();
+        Engine.Frame();
     }
 
     protected static void Wait(float seconds) => Engine.Run(seconds);
