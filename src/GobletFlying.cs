@@ -134,6 +134,7 @@ public class GobletFlying : Monster
     protected override void Die(float knockBackFactor, bool _blownAway = false)
     {
         LevelController.level.UnregisterMonster();
+        dead = true;
         StartCoroutine(DestroyMonster());
     }
 

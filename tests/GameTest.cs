@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -95,6 +96,39 @@ public abstract class GameTest : IDisposable
         }
         Input.SetButton("Fire1", false);
         Assert.True(until(), "the level did not get there in time");
+    }
+
+    /// <summary>
+    /// A level whose pigs stand on the stack and whose only wave waits, so that just the monsters a
+    /// test brings come.
+    /// </summary>
+    protected static void Fight()
+    {
+        StartLevel(3);
+        WaitFor(() => Stack.stack.size == LevelController.level.pigsAtStart, 15, "the pigs on the stack");
+        Wave wave = new GameObject("Wave").AddComponent<Wave>();
+        wave.actionList = new List<WaveAction> { new WaveAction { actionType = WaveAction.ActionType.DELAY, delayTime = 600 } };
+        LevelController.level.currentLevel.waves = new List<Wave> { wave };
+        Host.Click("d");
+        Wait(3);
+    }
+
+    protected static Monster Goblin(float x)
+    {
+        GameObject goblin = Spawn("Goblin", x, -3.6f);
+        Engine.Frame();
+        return goblin.GetComponent<Monster>();
+    }
+
+    protected static void ThrowAt(Monster monster, float seconds = 3)
+    {
+        for (int i = 0; i < seconds * 60 && !monster.dead; i++)
+        {
+            Host.Aim(monster.transform.position.x, monster.transform.position.y);
+            Input.SetButton("Fire1", true);
+            Engine.Frame();
+        }
+        Input.SetButton("Fire1", false);
     }
 
     protected static GameObject Active(string name) =>

@@ -120,32 +120,6 @@ public class LevelTests : GameTest
         Assert.All(dropped, d => Assert.InRange(Mathf.Abs(d.transform.position.x), 3, 7));
     }
 
-    /// <summary>The airship level once its pigs stand on the stack and the first wave begins.</summary>
-    static void Fight()
-    {
-        StartLevel(3);
-        WaitFor(() => Stack.stack.size == Level.pigsAtStart, 15, "the pigs on the stack");
-        Host.Click("d");
-    }
-
-    static Monster Goblin(float x)
-    {
-        GameObject goblin = Spawn("Goblin", x, -3.6f);
-        Engine.Frame();
-        return goblin.GetComponent<Monster>();
-    }
-
-    static void ThrowAt(Monster monster, float seconds = 3)
-    {
-        for (int i = 0; i < seconds * 60 && !monster.dead; i++)
-        {
-            Host.Aim(monster.transform.position.x, monster.transform.position.y);
-            Input.SetButton("Fire1", true);
-            Engine.Frame();
-        }
-        Input.SetButton("Fire1", false);
-    }
-
     [Fact]
     public void AKillGivesPointsTimesTheComboFactorACoinAndRage()
     {
