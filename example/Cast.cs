@@ -220,11 +220,11 @@ public class Cast
         Sprite(shadow);
         GameObject Piece(string pieceName, int durability = 0)
         {
-            GameObject piece = Go(pieceName, art.transform, durability > 0 ? 0.55f : 0, 0);
+            GameObject piece = Go(pieceName, art.transform, durability > 0 ? 0.65f : 0, 0);
             Sprite(piece);
             if (durability > 0)
             {
-                Box(piece, 0.3f, 1.3f, true);
+                Box(piece, 0.4f, 1.8f, true);
                 Add<Shield>(piece, s => s.durability = durability);
             }
             piece.SetActive(false);

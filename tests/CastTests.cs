@@ -1,22 +1,168 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Jobs 11, 12, 14, 17 and 21: every monster, power-ups, effects and items, the endless level and aimed projectiles.</summary>
+/// <summary>Job 11: every monster, with the rules of armor, shields, stealing and each monster's attack.</summary>
 public class CastTests : GameTest
 {
     static LevelController Level => LevelController.level;
+    static bool Stunned => Herrmann.herrmann.sprite.GetComponent<Animator>().GetBool("stunned");
+
+    static T Monster<T>(string prefab, float x, float y = -3.6f, System.Action<T> setup = null) where T : Monster
+    {
+        T monster = Spawn(prefab, x, y).GetComponent<T>();
+        setup?.Invoke(monster);
+        Engine.Frame();
+        return monster;
+    }
+
+    /// <summary>One throw at a point: Fire1 for a frame, then the axe's flight.</summary>
+    static void ThrowOnce(float x, float y)
+    {
+        Host.Aim(x, y);
+        Input.SetButton("Fire1", true);
+        Engine.Frame();
+        Input.SetButton("Fire1", false);
+        Wait(1);
+    }
 
     [Fact]
     public void TheLevelWithEveryMonsterPlaysToCompleted()
     {
         StartLevel(2);
-        for (int i = 0; i < 40 && !Level.levelCompleted && !Level.gameOver; i++)
+        Play(() => Level.levelCompleted, 120);
+        Assert.True(PlayerData.data.GetLevelStatusById(3).unlocked);
+    }
+
+    [Fact]
+    public void ArmorLosesHelmetThenArmorBeforeHitPoints()
+    {
+        Fight();
+        Monster goblin = Monster<Monster>("Goblin", -7, setup: g => g.TakeArmor());
+        goblin.Hit(1, 0.5f);
+        Assert.False(goblin.armorHelmet.activeSelf);
+        Assert.True(goblin.armorArmor.activeSelf);
+        Assert.Equal(1, goblin.currentHP);
+        goblin.Hit(1, 0.5f);
+        Assert.False(goblin.HasArmor());
+        Assert.Equal(1, goblin.currentHP);
+        Wait(0.1f);
+        Assert.Equal(2, All<ArmorPiece>().Length);
+        goblin.Hit(1, 0.5f);
+        Assert.True(goblin.dead);
+    }
+
+    [Fact]
+    public void AShieldDeflectsWeaponsAndBreaksAtItsDurability()
+    {
+        Fight();
+        Monster goblin = Monster<Monster>("Goblin", -6, setup: g => g.TakeShield());
+        ThrowOnce(goblin.transform.position.x, goblin.transform.position.y);
+        Assert.True(goblin.armorShield.activeSelf);
+        Assert.False(goblin.dead);
+        ThrowOnce(goblin.transform.position.x, goblin.transform.position.y);
+        Assert.False(goblin.armorShield.activeSelf);
+        Assert.False(goblin.dead);
+        ThrowOnce(goblin.transform.position.x, goblin.transform.position.y);
+        Assert.True(goblin.dead);
+    }
+
+    [Fact]
+    public void AGoblinAtTheStackTakesAPigAndLosesItByEscaping()
+    {
+        Fight();
+        Monster goblin = Monster<Monster>("Goblin", -3);
+        WaitFor(() => Stack.stack.size == 7, 5, "a pig taken");
+        Assert.False(Level.noPigTouched);
+        Assert.NotNull(goblin.GetComponentsInChildren<Pig>().SingleOrDefault());
+        WaitFor(() => !goblin, 30, "the escape");
+        Assert.Equal(7, Level.currentPigAmount);
+        Assert.False(Level.noPigLost);
+        Assert.Equal(0, Level.monstersActive);
+    }
+
+    [Fact]
+    public void TheRogueHidesPeeksAndThrowsAKnifeThatStunsTheHero()
+    {
+        Fight();
+        RogueGobo rogue = Monster<RogueGobo>("Rogue", -11, setup: r => { r.lookAroundInterval = 0.5f; r.knifeThrowingChance = 1; });
+        WaitFor(() => !rogue.GetComponent<Collider2D>().enabled, 3, "the rogue hiding");
+        WaitFor(() => All<ThrowingKnife>().Length > 0, 10, "a knife");
+        WaitFor(() => Stunned, 3, "the stun");
+    }
+
+    [Fact]
+    public void TheCrossbowGoblinsBoltStunsAndAWeaponDeflectsIt()
+    {
+        Fight();
+        FlyingCrossbowGoblin goblin = Monster<FlyingCrossbowGoblin>("CrossbowGoblin", -11, setup: c => c.hitChance = 10);
+        WaitFor(() => All<Bolt>().Length > 0, 10, "a bolt");
+        WaitFor(() => Stunned, 3, "the stun");
+
+        Wait(3);
+        Bolt bolt = Spawn("Bolt", -6, 0).GetComponent<Bolt>();
+        bolt.target = Herrmann.herrmann.transform.position;
+        Spawn("Axe", -6, 0);
+        Wait(0.3f);
+        Assert.Equal(1, bolt.GetComponent<Rigidbody2D>().gravityScale);
+    }
+
+    [Fact]
+    public void TheGargoyleDivesAtALoosePig()
+    {
+        Fight();
+        Pig pig = Spawn("Pig", -5, -4.15f).GetComponent<Pig>();
+        pig.laydown = true;
+        Gargoyle gargoyle = Monster<Gargoyle>("Gargoyle", -9, 3);
+        WaitFor(() => gargoyle.diving, 5, "the dive");
+        WaitFor(() => pig.transform.parent == gargoyle.transform, 5, "the pig taken");
+        Assert.Equal(8, Stack.stack.size);
+    }
+
+    [Fact]
+    public void AGobletKnocksAPigOffTheStackAndChargesTheHeroWhenTheStackIsEmpty()
+    {
+        Fight();
+        Monster<Goblet>("Goblet", -2.5f);
+        WaitFor(() => Stack.stack.size == 7, 15, "a pig knocked off");
+        Assert.Contains(All<Pig>(), p => p.laydown);
+
+        Fight();
+        for (int i = 0; i < 8; i++)
         {
-            try { Play(() => Level.levelCompleted || Level.gameOver, 5); } catch (Xunit.Sdk.TrueException) { }
-            System.Console.WriteLine("DBG " + i * 5 + " " + Level.status + " wave " + Level.wave + " pigs " + Level.currentPigAmount + " active " + Level.monstersActive + " ex " + Engine.exceptions + " :: " + string.Join("; ", All<Monster>().Select(m => m.name + m.transform.position + (m.dead ? "dead" : ""))));
+            Stack.stack.RemovePig();
         }
-        Assert.True(Level.levelCompleted);
+        Monster<GobletAlternative>("GobletAlternative", -2.5f);
+        WaitFor(() => Stunned, 15, "the hero charged");
+    }
+
+    [Fact]
+    public void TheFlyingGobletDropsItsCrateOverTheHeroAndTheCrateOpensIntoAMonster()
+    {
+        Fight();
+        GobletFlying goblet = Monster<GobletFlying>("FlyingGoblet", -10, 3);
+        MonsterCrate crate = goblet.GetComponentsInChildren<MonsterCrate>().Single();
+        WaitFor(() => crate.transform.parent == null, 10, "the drop");
+        Assert.InRange(crate.transform.position.x, -0.6f, 0.6f);
+        WaitFor(() => Level.monstersActive == 2, 3, "a monster out of the crate");
+        WaitFor(() => !crate, 2, "the crate removed");
+        Assert.True(All<SmallGobo>().Length + All<GobletAlternative>().Length == 1);
+    }
+
+    [Fact]
+    public void TheAirshipShootsDropsCratesAndCrashesAtZeroHitPoints()
+    {
+        Fight();
+        AirShip ship = Monster<AirShip>("AirShip", -12, 4);
+        Assert.Equal(ship.music, MusicController.musicController.audioSrc.clip);
+        WaitFor(() => All<Bolt>().Length > 0, 6, "a bolt");
+        WaitFor(() => All<Crate>().Length > 0, 10, "a monster crate");
+        WaitFor(() => All<Canonball>().Length > 0, 15, "a cannonball");
+
+        ship.Hit(ship.maxHP, 1);
+        Assert.False(ship.Hit(1, 1));
+        WaitFor(() => ship.dead, 5, "the crash on the floor");
+        WaitFor(() => !ship, 3, "the wreck removed");
+        Assert.Equal(Level.currentLevel.backgroundMusic, MusicController.musicController.audioSrc.clip);
     }
 }
