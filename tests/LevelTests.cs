@@ -150,9 +150,9 @@ public class LevelTests : GameTest
         Fight();
         Goblin(-6);
         Goblin(6);
-        Spawn("Ball", -3, -3.6f).GetComponent<Ball>().target = new Vector3(-6, -3.6f, 0);
+        Spawn("Ball", -3, -2).GetComponent<Ball>().target = new Vector3(-6, -3.6f, 0);
         WaitFor(() => Level.currentCombo == 1, 2, "a hit");
-        Spawn("Ball", 3, -3.6f).GetComponent<Ball>().target = new Vector3(6, -3.6f, 0);
+        Spawn("Ball", 3, -2).GetComponent<Ball>().target = new Vector3(5, -3.6f, 0);
         WaitFor(() => Level.currentCombo == 2, 2, "a second hit");
         Wait(0.1f);
         Assert.Equal("x2", TextOf("ComboPopup(Clone)"));

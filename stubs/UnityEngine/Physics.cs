@@ -19,8 +19,9 @@ namespace UnityEngine
             else this.force += force;
         }
 
+        /// <summary>Relative to the body's 2D rotation, its turn about z.</summary>
         public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) =>
-            AddForce(transform.rotation * (Vector3)relativeForce, mode);
+            AddForce(Quaternion.Euler(0, 0, transform.eulerAngles.z) * (Vector3)relativeForce, mode);
 
         public void MovePosition(Vector2 position) => moveTo = position;
 
