@@ -213,7 +213,7 @@ public class Cast
         Body(monster, 0);
         Box(monster, 0.8f, 1.2f, true);
         GameObject art = Art(monster);
-        Add<SpriteFlash>(art, f => f.flashColor = Color.white);
+        Add<SpriteFlash>(art, f => f.flashColor = new Color(1, 0.3f, 0.3f));
         Add<ParentAnimationEvent>(art);
         Add<MonsterAnimationEvents>(art);
         GameObject shadow = Go("Shadow", monster.transform, 0, -0.6f);

@@ -1,0 +1,135 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Jobs 14, 17 and 21: items and effects, the endless level and the projectiles thrown at a target.</summary>
+public class ItemTests : GameTest
+{
+    static int Count(string name) => All<Transform>().Count(t => t.name == name);
+
+    [Fact]
+    public void ABarrelGoesOffWhenAWeaponHitsItAndSmokesWhereItLands()
+    {
+        Fight();
+        Monster goblin = Goblin(-4);
+        Spawn("ExplosivBarrel", -4, -3);
+        Spawn("Axe", -4, -3);
+        Wait(0.1f);
+        Assert.Equal(0, Count("ExplosivBarrel(Clone)"));
+        Assert.Equal(Explosion.Size.LARGE, All<Explosion>().Single().size);
+        Assert.True(goblin.dead);
+
+        Spawn("ExplosivBarrel", 3, -3.4f);
+        WaitFor(() => Count("GroundSmoke(Clone)") > 0, 1, "the smoke of the landing");
+    }
+
+    [Fact]
+    public void ASumoPigLandsTransformsAndPushesGoblinsBack()
+    {
+        Fight();
+        SumoPig sumo = Spawn("SumoPig", 0, 6).GetComponent<SumoPig>();
+        Engine.Frame();
+        Assert.Equal(4 * sumo.pos, sumo.transform.position.x);
+        WaitFor(() => sumo.GetComponent<Collider2D>().isTrigger, 3, "the landing");
+        Wait(0.5f);
+        Monster goblin = Goblin(8 * sumo.pos);
+        float closest = 8;
+        for (int i = 0; i < 240; i++)
+        {
+            Engine.Frame();
+            closest = Mathf.Min(closest, Mathf.Abs(goblin.transform.position.x));
+        }
+        Assert.InRange(closest, 3, 5);
+        Assert.True(Mathf.Abs(goblin.transform.position.x) > closest + 2);
+    }
+
+    [Fact]
+    public void EffectsComeAndGo()
+    {
+        Fight();
+        Camera cam = Camera.main;
+        CamShaker.camShaker.Shake(0.5f, 0.2f);
+        Wait(0.1f);
+        Assert.NotEqual(0, cam.transform.position.x);
+        Wait(0.2f);
+        Assert.Equal(new Vector3(0, 1.01f, -10), cam.transform.position);
+
+        Spawn("Hit", 2, 0);
+        Spawn("FlyingArmorPiece", 2, 0).GetComponent<ArmorPiece>().sprite = Build.BlankSprite;
+        Wait(0.2f);
+        Assert.Equal(1, Count("Hit(Clone)"));
+        Assert.True(All<ArmorPiece>().Single().transform.position.y != 0);
+        Wait(0.2f);
+        Assert.Equal(0, Count("Hit(Clone)"));
+        Wait(1.7f);
+        Assert.Empty(All<ArmorPiece>());
+
+        Monster goblin = Goblin(-9);
+        goblin.currentHP = 3;
+        goblin.Hit(1, 0);
+        Wait(0.05f);
+        Assert.NotEqual(Color.white, goblin.spriteRenderer.color);
+        Wait(0.5f);
+        Assert.Equal(Color.white, goblin.spriteRenderer.color);
+
+        Spawn("PowerUpFIRE", 4, -4);
+        Wait(0.1f);
+        Weapon axe = Spawn("Axe", 0, 2).GetComponent<Weapon>();
+        axe.powerUpEffect = CurrentPowerUps.currentPowerUps.GetRandomAttackModifier();
+        axe.angle = 90;
+        Wait(0.1f);
+        Assert.True(All<FadeAlpha>().Length > 1);
+        Wait(1);
+        Assert.True(All<FadeAlpha>().Length < 10);
+
+        GameObject clouds = GameObject.Find("Clouds");
+        WaitFor(() => GameObject.Find("Clouds(Clone)"), 1, "the next strip of clouds");
+        Assert.True(clouds.transform.position.x < 0);
+    }
+
+    [Fact]
+    public void TheEndlessLevelSpawnsRandomWavesAndNeverCompletes()
+    {
+        StartLevel(4, 4);
+        Assert.Equal(4, SceneManager.activeScene);
+        Assert.True(LevelController.level.endless);
+        Assert.All(LevelController.level.currentLevel.waves, w => Assert.All(w.actionList, a =>
+            Assert.Equal(SpawnObject.Objects.RANDOM_MONSTER, Assert.Single(a.toSpawn).obj)));
+        Assert.Equal(3, LevelController.level.currentLevel.waves[2].actionList.Count);
+        Play(() => LevelController.level.wave == 4, 150);
+        Assert.NotEqual(LevelController.Status.COMPLETED, LevelController.level.status);
+    }
+
+    [Fact]
+    public void ProjectilesThrownAtATargetActOnAGoblin()
+    {
+        Fight();
+        Monster goblin = Goblin(-6);
+        goblin.currentHP = 10;
+        Ball ball = Spawn("Ball", -3, -2).GetComponent<Ball>();
+        ball.target = goblin.transform.position;
+        WaitFor(() => goblin.currentHP == 9, 1, "the ball's hit");
+        Wait(0.05f);
+        Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x > 0);
+        Assert.Equal(1, LevelController.level.currentCombo);
+        Object.Destroy(ball.gameObject);
+
+        Axecalibur axe = Spawn("Axecalibur", -3, -2).GetComponent<Axecalibur>();
+        axe.target = goblin.transform.position;
+        float hp = goblin.currentHP;
+        WaitFor(() => axe.damage == 2, 1, "the axe's burst");
+        Assert.Equal(hp - 4, goblin.currentHP);
+        Assert.True(axe.normalCollider.enabled);
+        WaitFor(() => !axe.initialCollider.enabled && !axe.normalCollider.enabled, 3, "the axe stuck in the floor");
+        WaitFor(() => !axe, 1.5f, "the axe faded");
+
+        Bomb bomb = Spawn("Bomb", -3, -2).GetComponent<Bomb>();
+        bomb.target = goblin.transform.position;
+        WaitFor(() => goblin.dead, 1, "the bomb");
+        Assert.False(bomb);
+        Explosion explosion = All<Explosion>().Single();
+        Assert.True(explosion.coins);
+        Assert.Equal(Explosion.Size.LARGE, explosion.size);
+    }
+}
