@@ -89,6 +89,21 @@ public class CastTests : GameTest
         WaitFor(() => !rogue.GetComponent<Collider2D>().enabled, 3, "the rogue hiding");
         WaitFor(() => All<ThrowingKnife>().Length > 0, 10, "a knife");
         WaitFor(() => Stunned, 3, "the stun");
+        rogue.stealPigCountdown = 0.5f;
+        WaitFor(() => Stack.stack.size == 7, 20, "the rogue stealing a pig");
+    }
+
+    [Fact]
+    public void ASmallGoblinDropsItsPigOnAnyHit()
+    {
+        Fight();
+        SmallGobo small = Monster<SmallGobo>("SmallGoblin", -2);
+        WaitFor(() => Stack.stack.size == 7, 3, "a pig taken");
+        small.currentHP = 3;
+        small.Hit(1, 0);
+        Pig pig = Assert.Single(All<Pig>());
+        Assert.Null(pig.transform.parent);
+        Assert.False(pig.carried);
     }
 
     [Fact]

@@ -293,4 +293,72 @@ public class LevelTests : GameTest
         WaitFor(() => Active("WorldMap"), 3, "the buttons");
         Assert.Equal("900", TextOf("Points"));
     }
+
+    [Fact]
+    public void WaveActionsSpawnOnTheirSidesAtTheirIntervalsAndTheWaveEndsWithItsLastMonster()
+    {
+        StartLevel(3);
+        WaitFor(() => Stack.stack.size == Level.pigsAtStart, 15, "the pigs on the stack");
+        WaveAction Spawning(WaveAction.PositionSelection side, int amount) => new WaveAction
+        {
+            actionType = WaveAction.ActionType.SPAWN,
+            position = side,
+            amount = amount,
+            interval = 1,
+            toSpawn = new List<MonsterSetup> { new MonsterSetup { obj = SpawnObject.Objects.GOBLIN } }
+        };
+        Wave wave = new GameObject("Wave").AddComponent<Wave>();
+        wave.actionList = new List<WaveAction>
+        {
+            Spawning(WaveAction.PositionSelection.LEFT, 2),
+            new WaveAction { actionType = WaveAction.ActionType.DELAY, delayTime = 2 },
+            Spawning(WaveAction.PositionSelection.BOTH, 3),
+            Spawning(WaveAction.PositionSelection.SWITCHING, 3)
+        };
+        Level.currentLevel.waves[0] = wave;
+        Host.Click("d");
+
+        List<(float time, float x)> spawns = new List<(float, float)>();
+        HashSet<Monster> seen = new HashSet<Monster>();
+        for (int i = 0; i < 15 * 60; i++)
+        {
+            Engine.Frame();
+            foreach (Monster goblin in All<Monster>().Where(g => !g.dead))
+            {
+                if (seen.Add(goblin))
+                {
+                    spawns.Add((Time.time, goblin.transform.position.x));
+                }
+                else
+                {
+                    goblin.Hit(10, 0);
+                }
+            }
+        }
+        Assert.Equal(8, spawns.Count);
+        float[] after = spawns.Select(s => s.time - spawns[0].time).ToArray();
+        Assert.Equal(new[] { 0f, 1, 4, 4, 5, 6, 7, 8 }, after.Select(t => (float)System.Math.Round(t, 1)));
+        Assert.Equal(new[] { -12f, -12 }, spawns.Take(2).Select(s => s.x));
+        Assert.Equal(0, spawns[2].x + spawns[3].x);
+        Assert.Equal(12, Mathf.Abs(spawns[4].x));
+        Assert.Equal(-spawns[5].x, spawns[6].x);
+        Assert.Equal(-spawns[6].x, spawns[7].x);
+        Assert.Equal(LevelController.Status.BOOSTER, Level.status);
+        Assert.Equal(1, Level.wave);
+    }
+
+    [Fact]
+    public void TheStackHoldsTenPigsAndTheHeroStandsOnTop()
+    {
+        Fight();
+        for (int i = 0; i < 3; i++)
+        {
+            Spawn("Pig", 6 + i, -4.15f);
+        }
+        WaitFor(() => Stack.stack.size == 10, 10, "ten pigs");
+        Wait(2);
+        Assert.Equal(10, Stack.stack.size);
+        Assert.Equal(-0.08f, Herrmann.herrmann.transform.position.y, 3);
+        Assert.Single(All<Pig>());
+    }
 }
