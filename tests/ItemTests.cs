@@ -38,7 +38,7 @@ public class ItemTests : GameTest
         for (int i = 0; i < 240; i++)
         {
             Engine.Frame();
-            closest = Mathf.Min(closest, Mathf.Abs(goblin.transform.position.x));
+            closest = System.Math.Min(closest, Mathf.Abs(goblin.transform.position.x));
         }
         Assert.InRange(closest, 3, 5);
         Assert.True(Mathf.Abs(goblin.transform.position.x) > closest + 2);

@@ -165,8 +165,6 @@ namespace UnityEngine
                 if (owner is not null) Engine.Refresh(owner);
             }
         }
-
-        public bool isActiveAndEnabled => componentEnabled && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -174,10 +172,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Engine.coroutines) if (co.owner == (object)this) co.done = true;
-        }
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation(this, methodName, Engine.time + time, 0));
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invocation(this, methodName, Engine.time + time, repeatRate));

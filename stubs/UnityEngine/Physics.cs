@@ -67,7 +67,7 @@ namespace UnityEngine
 
     public sealed class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         internal Vector2 Extents
         {
@@ -108,15 +108,11 @@ namespace UnityEngine
         internal Collision2D(Collider2D collider) { this.collider = collider; }
 
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D
@@ -173,7 +169,7 @@ namespace UnityEngine
         /// <summary>Only the zero-distance test at a point is supported: the colliders there on the mask's layers.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) =>
             Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.OverlapPoint(origin))
-                .Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
+                .Select(c => new RaycastHit2D { collider = c }).ToArray();
     }
 
     public static partial class Engine

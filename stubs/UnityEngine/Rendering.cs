@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
         public int pixelWidth = 1280, pixelHeight = 720;
 
         public float aspect => pixelWidth / (float)pixelHeight;
@@ -31,7 +30,7 @@ namespace UnityEngine
     /// <summary>A blank placeholder image of a size in world units.</summary>
     public sealed class Sprite : Object
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         public Sprite(string name) { this.name = name; }
     }

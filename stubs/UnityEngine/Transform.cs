@@ -10,7 +10,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
 
         public Vector3 lossyScale => parentTransform is null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
@@ -34,8 +33,6 @@ namespace UnityEngine
             get => rotation * Vector3.right;
             set => rotation = Quaternion.FromToRotation(Vector3.right, value);
         }
-
-        public Vector3 up => rotation * Vector3.up;
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public int childCount => children.Count;
