@@ -32,6 +32,7 @@ public class CastTests : GameTest
         StartLevel(2);
         Play(() => Level.levelCompleted, 120);
         Assert.True(PlayerData.data.GetLevelStatusById(3).unlocked);
+        Assert.DoesNotContain(All<Monster>(), m => !m.dead);
     }
 
     [Fact]
@@ -147,7 +148,7 @@ public class CastTests : GameTest
         {
             Stack.stack.RemovePig();
         }
-        Monster<GobletAlternative>("GobletAlternative", -2.5f);
+        Monster<Goblet>("Goblet", -0.9f);
         WaitFor(() => Stunned, 15, "the hero charged");
     }
 
@@ -162,6 +163,10 @@ public class CastTests : GameTest
         WaitFor(() => Level.monstersActive == 2, 3, "a monster out of the crate");
         WaitFor(() => !crate, 2, "the crate removed");
         Assert.True(All<SmallGobo>().Length + All<GobletAlternative>().Length == 1);
+
+        goblet.Hit(goblet.maxHP, 0);
+        goblet.Hit(goblet.maxHP, 0);
+        Assert.Equal(1, Level.monstersActive);
     }
 
     [Fact]
