@@ -12,13 +12,14 @@ public class ItemTests : GameTest
     public void ABarrelGoesOffWhenAWeaponHitsItAndSmokesWhereItLands()
     {
         Fight();
-        Monster goblin = Goblin(-4);
+        Monster goblin = Goblin(-5.5f);
         Spawn("ExplosivBarrel", -4, -3);
         Spawn("Axe", -4, -3);
         Wait(0.1f);
         Assert.Equal(0, Count("ExplosivBarrel(Clone)"));
         Assert.Equal(Explosion.Size.LARGE, All<Explosion>().Single().size);
         Assert.True(goblin.dead);
+        Assert.True(goblin.transform.position.y > -3.5f);
 
         Spawn("ExplosivBarrel", 3, -3.4f);
         WaitFor(() => Count("GroundSmoke(Clone)") > 0, 1, "the smoke of the landing");
