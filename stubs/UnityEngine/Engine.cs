@@ -159,7 +159,7 @@ namespace UnityEngine
             comp.gameObject.components.Remove(comp);
         }
 
-        internal static T Instantiate<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
+        internal static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -167,8 +167,8 @@ namespace UnityEngine
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component c && c is not Transform) CopyFields(c, pair.Value, c.GetType(), map);
             clone.name = source.name + "(Clone)";
-            clone.transform.position = position ?? source.transform.position;
-            clone.transform.rotation = rotation ?? source.transform.rotation;
+            clone.transform.position = position;
+            clone.transform.rotation = rotation;
             Refresh(clone);
             return (T)map[original];
         }

@@ -31,7 +31,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
             Engine.components.Where(c => !c.destroyed && (includeInactive || c.gameObject.activeInHierarchy)).OfType<T>().ToArray();
 
-        public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Engine.Instantiate(original, position, rotation);
     }
@@ -119,8 +118,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver on {name}!");
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public static GameObject Find(string name) => Engine.objects.Find(o => !o.destroyed && o.name == name && o.activeInHierarchy);
 

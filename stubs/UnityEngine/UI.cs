@@ -76,9 +76,8 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; private set; }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        /// <summary>Keyboard focus is not modelled here.</summary>
+        public void SetSelectedGameObject(GameObject selected) { }
 
         internal override void OnEngineEnable() => current = this;
     }
