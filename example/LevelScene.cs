@@ -62,7 +62,11 @@ public static class LevelScene
         Add<AimCursor>(cursor);
         GameObject heroShadow = Go("Shadow", hero.transform, 0, -0.6f);
         GameObject schwermann = Go("SchwermannExplosion", hero.transform);
-        Add<Animator>(schwermann);
+        Circle(schwermann, 4, true).enabled = false;
+        AnimationClip blast = Clip(0.6f);
+        blast.SwitchCollider(0, true);
+        blast.SwitchCollider(0.6f, false);
+        Add<Animator>(schwermann).SetTriggerClip("Explode", blast);
         SchwermannExplosion explosion = Add<SchwermannExplosion>(schwermann, s => { s.damage = 2; s.knockbackFactor = 2; });
         Add<SchwermannTranform>(heroArt, t => t.explosion = explosion);
         Add<Herrmann>(hero, h =>

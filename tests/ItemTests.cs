@@ -9,20 +9,26 @@ public class ItemTests : GameTest
     static int Count(string name) => All<Transform>().Count(t => t.name == name);
 
     [Fact]
-    public void ABarrelGoesOffWhenAWeaponHitsItAndSmokesWhereItLands()
+    public void BoughtBarrelsLandOnTheFloorAndGoOffThereWhenAnAxeHitsThem()
     {
         Fight();
-        Monster goblin = Goblin(-5.5f);
-        Spawn("ExplosivBarrel", -4, -3);
-        Spawn("Axe", -4, -3);
-        Wait(0.1f);
-        Assert.Equal(0, Count("ExplosivBarrel(Clone)"));
+        Spawn("Explosive barrels from the sky", 0, 0);
+        WaitFor(() => Count("GroundSmoke(Clone)") > 0, 3, "the smoke of the landing");
+        Wait(2);
+        Assert.Equal(0, Count("GroundSmoke(Clone)"));
+        ExplosivBarrel barrel = All<ExplosivBarrel>().First();
+        Assert.Equal(-3.8f, barrel.transform.position.y, 2);
+
+        Monster goblin = Goblin(barrel.transform.position.x + System.Math.Sign(barrel.transform.position.x) * 0.5f);
+        for (int i = 0; i < 120 && barrel; i++)
+        {
+            Host.Aim(barrel.transform.position.x, barrel.transform.position.y);
+            Input.SetButton("Fire1", true);
+            Engine.Frame();
+        }
+        Assert.False(barrel);
         Assert.Equal(Explosion.Size.LARGE, All<Explosion>().Single().size);
         Assert.True(goblin.dead);
-        Assert.True(goblin.transform.position.y > -3.5f);
-
-        Spawn("ExplosivBarrel", 3, -3.4f);
-        WaitFor(() => Count("GroundSmoke(Clone)") > 0, 1, "the smoke of the landing");
     }
 
     [Fact]

@@ -175,6 +175,10 @@ public class LevelTests : GameTest
         Assert.True(BackgroundController.backgroundController.darkenSky);
         Assert.Equal(MusicController.musicController.schwermannMusic, MusicController.musicController.audioSrc.clip);
 
+        WaitFor(() => Active("AxeplosionEffect(Clone)"), 4, "the blast");
+        Wait(0.03f);
+        Assert.Empty(All<Explosion>());
+        Assert.NotEmpty(All<Coin>());
         WaitFor(() => !Herrmann.herrmann.transforming, 4, "the transformation");
         Assert.Equal(1, Time.timeScale);
         Assert.Contains(goblins, g => g.dead);

@@ -13,8 +13,10 @@ public class PowerUpTests : GameTest
         Fight();
         FlyingPig pig = Spawn("FlyingPig", -9, 3).GetComponent<FlyingPig>();
         pig.type = PowerUp.powerUpType.FIRE;
-        Engine.Frame();
+        Engine.Frame(Time.fixedDeltaTime);
         Crate crate = pig.GetComponentsInChildren<Crate>().Single();
+        Wait(1);
+        Assert.Equal(pig.carryPoint.position, crate.transform.position);
         for (int i = 0; i < 300 && crate.transform.parent != null; i++)
         {
             Host.Aim(pig.transform.position.x, pig.transform.position.y);
@@ -23,6 +25,8 @@ public class PowerUpTests : GameTest
         }
         Input.SetButton("Fire1", false);
         WaitFor(() => Hero.firePowerUp, 5, "the power-up");
+        Assert.Equal(-3.9f, crate.transform.position.y, 2);
+        Assert.Equal(-3.9f, Active("PowerUpFIRE(Clone)").transform.position.y, 2);
         Assert.Equal(1, InGameUI.ui.activePowerUps.transform.childCount);
         Assert.NotNull(CurrentPowerUps.currentPowerUps.GetRandomAttackModifier());
         WaitFor(() => !Hero.firePowerUp, 11, "the power-up to expire");

@@ -329,14 +329,19 @@ namespace UnityEngine
             EndOfFrame();
         }
 
+        /// <summary>Starts every new behaviour, and those that the Starts create, in one pass.</summary>
         static void RunStarts()
         {
-            foreach (MonoBehaviour b in behaviours.ToArray())
-                if (b.live && !b.started && !b.destroyed)
-                {
-                    b.started = true;
-                    Call(b, "Start");
-                }
+            for (bool more = true; more;)
+            {
+                more = false;
+                foreach (MonoBehaviour b in behaviours.ToArray())
+                    if (b.live && !b.started && !b.destroyed)
+                    {
+                        b.started = more = true;
+                        Call(b, "Start");
+                    }
+            }
         }
 
         static void Send(string message)

@@ -1,4 +1,4 @@
-// Stand-in of the game engine for building and running the game here: plain 2D physics with contacts and no collision response.
+// Stand-in of the game engine for building and running the game here: plain 2D physics with contacts, and bodies pushed out of colliders that have none.
 namespace UnityEngine
 {
     public enum ForceMode2D { Force, Impulse }
@@ -59,9 +59,36 @@ namespace UnityEngine
             }
             BoxCollider2D box = this as BoxCollider2D ?? (BoxCollider2D)other;
             CircleCollider2D circle = this as CircleCollider2D ?? (CircleCollider2D)other;
-            Vector2 bc = box.Center, e = box.Extents, cc = circle.Center;
-            Vector2 nearest = new Vector2(Mathf.Clamp(cc.x, bc.x - e.x, bc.x + e.x), Mathf.Clamp(cc.y, bc.y - e.y, bc.y + e.y));
-            return Vector2.Distance(nearest, cc) < circle.WorldRadius;
+            return Vector2.Distance(Nearest(box, circle.Center), circle.Center) < circle.WorldRadius;
+        }
+
+        static Vector2 Nearest(BoxCollider2D box, Vector2 point)
+        {
+            Vector2 c = box.Center, e = box.Extents;
+            return new Vector2(Mathf.Clamp(point.x, c.x - e.x, c.x + e.x), Mathf.Clamp(point.y, c.y - e.y, c.y + e.y));
+        }
+
+        /// <summary>The shortest move that takes this overlapping collider out of the other.</summary>
+        internal Vector2 Separation(Collider2D other)
+        {
+            if (this is CircleCollider2D c && other is CircleCollider2D d)
+                return Away(c.Center - d.Center, c.WorldRadius + d.WorldRadius);
+            if (this is BoxCollider2D a && other is BoxCollider2D b) return OutOfBox(a.Center - b.Center, a.Extents + b.Extents);
+            BoxCollider2D box = this as BoxCollider2D ?? (BoxCollider2D)other;
+            CircleCollider2D circle = this as CircleCollider2D ?? (CircleCollider2D)other;
+            Vector2 cc = circle.Center, nearest = Nearest(box, cc);
+            float r = circle.WorldRadius;
+            Vector2 push = nearest == cc ? OutOfBox(cc - box.Center, box.Extents + new Vector2(r, r)) : Away(cc - nearest, r);
+            return ReferenceEquals(this, circle) ? push : -push;
+        }
+
+        static Vector2 Away(Vector2 delta, float reach) =>
+            (delta.magnitude > 0 ? delta.normalized : Vector2.up) * (reach - delta.magnitude);
+
+        static Vector2 OutOfBox(Vector2 delta, Vector2 reach)
+        {
+            float x = reach.x - Mathf.Abs(delta.x), y = reach.y - Mathf.Abs(delta.y);
+            return x < y ? new Vector2(delta.x < 0 ? -x : x, 0) : new Vector2(0, delta.y < 0 ? -y : y);
         }
     }
 
@@ -150,13 +177,25 @@ namespace UnityEngine
                         Deliver(a, message, b);
                         Deliver(b, message, a);
                     }
-                    else if (!was && (ra is not null && !ra.isKinematic || rb is not null && !rb.isKinematic))
+                    else
                     {
+                        if (rb is null && ra is not null && !ra.isKinematic) PushOut(ra, a, b);
+                        if (ra is null && rb is not null && !rb.isKinematic) PushOut(rb, b, a);
+                        if (was || (ra is null || ra.isKinematic) && (rb is null || rb.isKinematic)) continue;
                         Deliver(a, "OnCollisionEnter2D", new Collision2D(b));
                         Deliver(b, "OnCollisionEnter2D", new Collision2D(a));
                     }
                 }
             contacts = now;
+        }
+
+        /// <summary>The one collision response: a body's solid collider leaves a solid one that has no body, and stops moving into it.</summary>
+        static void PushOut(Rigidbody2D body, Collider2D own, Collider2D solid)
+        {
+            Vector2 push = own.Separation(solid), normal = push.normalized;
+            body.transform.position += (Vector3)push;
+            float into = body.velocity.x * normal.x + body.velocity.y * normal.y;
+            if (into < 0) body.velocity -= normal * into;
         }
 
         static void Deliver(Collider2D to, string message, object other)

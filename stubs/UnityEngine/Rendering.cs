@@ -88,10 +88,19 @@ namespace UnityEngine
 
         public AnimationEvent[] events => clipEvents.ToArray();
 
+        internal readonly List<(float time, bool enabled)> colliderSwitches = new List<(float, bool)>();
+
         public void AddEvent(AnimationEvent evt)
         {
             clipEvents.Add(evt);
             clipEvents.Sort((a, b) => a.time.CompareTo(b.time));
+        }
+
+        /// <summary>An animated property: the collider of the animator's object switched on or off at a time of the clip.</summary>
+        public void SwitchCollider(float time, bool enabled)
+        {
+            colliderSwitches.Add((time, enabled));
+            colliderSwitches.Sort((a, b) => a.time.CompareTo(b.time));
         }
     }
 
@@ -100,7 +109,7 @@ namespace UnityEngine
         public float length;
     }
 
-    /// <summary>A store of parameters; clips given for a trigger, a bool's value or the default state send their events in game time.</summary>
+    /// <summary>A store of parameters; clips given for a trigger, a bool's value or the default state send their events and switch the collider in game time.</summary>
     public sealed class Animator : Behaviour
     {
         [Serializable]
@@ -117,6 +126,7 @@ namespace UnityEngine
         [NonSerialized] AnimationClip playing;
         [NonSerialized] float clipTime;
         [NonSerialized] int nextEvent;
+        [NonSerialized] int nextSwitch;
 
         /// <summary>The clip of the default state, played whenever the animator becomes active.</summary>
         public void SetDefaultClip(AnimationClip clip) => Bind(null, true, clip);
@@ -150,7 +160,7 @@ namespace UnityEngine
             if (binding is null) return;
             playing = binding.clip;
             clipTime = 0;
-            nextEvent = 0;
+            nextEvent = nextSwitch = 0;
         }
 
         internal static void AdvanceAll(float delta)
@@ -170,6 +180,8 @@ namespace UnityEngine
                 if (string.IsNullOrEmpty(e.stringParameter)) gameObject.SendMessage(e.functionName);
                 else gameObject.SendMessage(e.functionName, e.stringParameter);
             }
+            for (; playing == clip && live && nextSwitch < clip.colliderSwitches.Count && clip.colliderSwitches[nextSwitch].time <= clipTime; nextSwitch++)
+                GetComponent<Collider2D>().enabled = clip.colliderSwitches[nextSwitch].enabled;
         }
     }
 
