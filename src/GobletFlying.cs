@@ -111,9 +111,9 @@ public class GobletFlying : Monster
 
         if (flyUp)
         {
-            // Above y = 10 the goblet unregisters and destroys itself; Die unregisters too, so
-            // both must not happen to one goblet.
-            if (transform.position.y > 10)
+            // Above y = 10 a living goblet unregisters and destroys itself; a dead one was
+            // unregistered by Die, which also removes it.
+            if (transform.position.y > 10 && !dead)
             {
                 LevelController.level.UnregisterMonster();
                 Destroy(gameObject);

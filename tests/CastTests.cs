@@ -164,8 +164,10 @@ public class CastTests : GameTest
         WaitFor(() => !crate, 2, "the crate removed");
         Assert.True(All<SmallGobo>().Length + All<GobletAlternative>().Length == 1);
 
+        WaitFor(() => goblet.transform.position.y > 9, 5, "the climb");
         goblet.Hit(goblet.maxHP, 0);
         goblet.Hit(goblet.maxHP, 0);
+        WaitFor(() => goblet.transform.position.y > 10.5f, 2, "the dead goblet past y 10");
         Assert.Equal(1, Level.monstersActive);
     }
 
