@@ -38,6 +38,7 @@ public class Cast
         {
             w.spriteRenderer = art.GetComponent<SpriteRenderer>();
             w.force = 12;
+            w.rageFactor = 10;
             setup(w);
         });
         return weapon;

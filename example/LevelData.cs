@@ -51,7 +51,7 @@ public static class LevelData
         levels[2].finalLevel = true;
         levels[3].endlessLevel = true;
         // An endless level replaces each wave with a random one; the list only sets how many.
-        levels[3].waves.AddRange(new Wave[20]);
+        levels[3].waves.AddRange(new Wave[100]);
         return levels;
     }
 

@@ -172,7 +172,7 @@ public static class LevelScene
         Add<CurrentPowerUps>(Go("CurrentPowerUps"), c => c.powerUpUIBox = powerUpBox);
         Add<AudioPlayer>(Go("AudioPlayer"), a => a.audioController = audio);
         GameObject music = Go("MusicController");
-        Add<AudioSource>(music);
+        Add<AudioSource>(music, a => a.loop = true);
         Add<MusicController>(music);
         cast.AimedProjectiles();
     }

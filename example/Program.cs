@@ -14,7 +14,7 @@ public static class Program
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
         {
-            quit |= !Host.Command(line);
+            quit = !Host.Command(line) || quit;
         }
         return 0;
     }

@@ -135,13 +135,12 @@ public static class Scenes
             ui.levelSpots.Add(spot);
         }
 
-        // The token stands where the current level's spot is, as the saved progress has it.
-        GameObject current = ui.levelSpots.Find(s => s.GetComponent<LevelSpot>().levelToLoad == data.currentLevel) ?? ui.levelSpots[0];
-        GameObject token = Go("PlayerToken", null, current.transform.position.x, current.transform.position.y);
+        // The token stands on the first spot, as a scene has it; the map moves it to the current level's spot.
+        GameObject token = Go("PlayerToken", null, places[0].x, places[0].y);
         Sprite(token);
         Body(token, 0, true);
         Box(token, 0.5f, 0.5f, true);
-        Add<PlayerToken>(token, t => { t.movementSpeed = 4; t.currentLevelSpot = current; });
+        Add<PlayerToken>(token, t => { t.movementSpeed = 4; t.currentLevelSpot = ui.levelSpots[0]; });
         ui.playerToken = token;
 
         GameObject congratulations = Go("Congratulations", map.transform);

@@ -135,7 +135,7 @@ public class LevelTests : GameTest
         Wait(0.1f);
         Assert.Equal(coins + 1, PlayerData.data.coins);
         Assert.Equal((coins + 1).ToString(), TextOf("Coins"));
-        Assert.Equal(0.05f, Level.rageBar, 3);
+        Assert.Equal(10, Level.rageBar, 3);
         Assert.Equal(Level.rageBar / Level.rageBarMax, InGameUI.ui.rageBar.fillAmount, 5);
 
         Level.currentCombo = 0;
@@ -167,8 +167,12 @@ public class LevelTests : GameTest
     public void FullRageAndTheRightButtonTransformTheHeroUntilTheTimerBringsHimBack()
     {
         Fight();
+        for (int kills = 0; Level.rageBar < Level.rageBarMax; kills++)
+        {
+            Assert.InRange(kills, 0, 12);
+            ThrowAt(Goblin(kills % 2 == 0 ? -7 : 7));
+        }
         Monster[] goblins = { Goblin(-2.5f), Goblin(-1.5f), Goblin(1.5f), Goblin(2.5f) };
-        Level.AddRage(true);
         Host.Press(KeyCode.Mouse1);
         Assert.True(Herrmann.herrmann.schwermann);
         Assert.Equal(0.25f, Time.timeScale);
