@@ -386,38 +386,4 @@ public class Cast
         Box(aim, 1.2f, 1.6f, true);
         return aim;
     }
-
-    /// <summary>The projectiles thrown at a target: nothing in the game throws them, so they wait here as prefabs.</summary>
-    public void AimedProjectiles()
-    {
-        void Setup(WeaponController w, GameObject go)
-        {
-            go.tag = "Weapon";
-            Body(go, 0);
-            Box(go, 0.5f, 0.5f, true);
-            w.sprite = Art(go);
-            w.audioPlayer = audio;
-            w.hitEffect = effects["Hit"];
-            w.stuckEffect = effects["DirtSplash"];
-            w.movementSpeed = 10;
-            w.damage = 1;
-            w.bounceAngular = 1;
-            w.fadeTime = 1;
-        }
-        GameObject ball = Prefab("Ball");
-        Setup(Add<Ball>(ball), ball);
-        GameObject bomb = Prefab("Bomb");
-        Bomb b = Add<Bomb>(bomb);
-        Setup(b, bomb);
-        b.explosion = effects["Explosion"];
-        GameObject axecalibur = Prefab("Axecalibur");
-        Axecalibur a = Add<Axecalibur>(axecalibur);
-        Setup(a, axecalibur);
-        a.damage = 4;
-        a.initialCollider = axecalibur.GetComponent<BoxCollider2D>();
-        a.normalCollider = Box(axecalibur, 0.3f, 0.3f, true);
-        a.normalCollider.enabled = false;
-        a.smokeEffect = effects["SmokeAir"];
-        a.burstPoint = axecalibur.transform;
-    }
 }

@@ -174,7 +174,6 @@ public static class LevelScene
         GameObject music = Go("MusicController");
         Add<AudioSource>(music, a => a.loop = true);
         Add<MusicController>(music);
-        cast.AimedProjectiles();
     }
 
     static void Drop(AirDropItems booster, GameObject item, int min, int max)

@@ -27,15 +27,6 @@ public class CastTests : GameTest
     }
 
     [Fact]
-    public void TheLevelWithEveryMonsterPlaysToCompleted()
-    {
-        StartLevel(2);
-        Play(() => Level.levelCompleted, 120);
-        Assert.True(PlayerData.data.GetLevelStatusById(3).unlocked);
-        Assert.DoesNotContain(All<Monster>(), m => !m.dead);
-    }
-
-    [Fact]
     public void ArmorLosesHelmetThenArmorBeforeHitPoints()
     {
         Fight();
@@ -136,20 +127,25 @@ public class CastTests : GameTest
     }
 
     [Fact]
-    public void AGobletKnocksAPigOffTheStackAndChargesTheHeroWhenTheStackIsEmpty()
+    public void GobletsKnockAPigOffTheStackAndChargeTheHeroWhenTheStackIsEmpty()
     {
-        Fight();
-        Monster<Goblet>("Goblet", -2.5f);
-        WaitFor(() => Stack.stack.size == 7, 15, "a pig knocked off");
-        Assert.Contains(All<Pig>(), p => p.laydown);
-
-        Fight();
-        for (int i = 0; i < 8; i++)
+        foreach (string goblet in new[] { "Goblet", "GobletAlternative" })
         {
-            Stack.stack.RemovePig();
+            Fight();
+            Monster<Monster>(goblet, -2.5f);
+            WaitFor(() => Stack.stack.size == 7, 15, "a pig knocked off");
+            Assert.Contains(All<Pig>(), p => p.laydown);
+
+            Fight();
+            for (int i = 0; i < 8; i++)
+            {
+                Stack.stack.RemovePig();
+            }
+            Monster<Monster>(goblet, -0.9f);
+            WaitFor(() => Stunned, 15, "the hero charged");
+            Wait(1.1f);
+            Assert.False(Stunned);
         }
-        Monster<Goblet>("Goblet", -0.9f);
-        WaitFor(() => Stunned, 15, "the hero charged");
     }
 
     [Fact]

@@ -52,7 +52,37 @@ public class ItemTests : GameTest
     }
 
     [Fact]
-    public void EffectsComeAndGo()
+    public void HitsArmorPiecesAndTrailsRemoveThemselvesInTheirTime()
+    {
+        Fight();
+        Spawn("PowerUpFIRE", 4, -4);
+        Wait(0.1f);
+        Spawn("Hit", 2, 0);
+        ArmorPiece piece = Spawn("FlyingArmorPiece", 2, 0).GetComponent<ArmorPiece>();
+        piece.sprite = Build.BlankSprite;
+        Weapon axe = Spawn("Axe", 0, 2).GetComponent<Weapon>();
+        axe.powerUpEffect = CurrentPowerUps.currentPowerUps.GetRandomAttackModifier();
+        axe.angle = 90;
+        Wait(0.1f);
+        SpriteRenderer trail = All<FadeAlpha>().Last().transform.GetChild(0).GetComponent<SpriteRenderer>();
+        float alpha = trail.color.a;
+        Wait(0.05f);
+        Assert.True(trail.color.a < alpha);
+        Wait(0.15f);
+        Assert.False(trail);
+
+        Assert.True(piece.transform.position.y > 0);
+        Assert.Equal(1, Count("Hit(Clone)"));
+        Wait(0.2f);
+        Assert.Equal(0, Count("Hit(Clone)"));
+        Wait(1.5f);
+        Assert.True(piece);
+        Wait(0.1f);
+        Assert.False(piece);
+    }
+
+    [Fact]
+    public void TheCameraShakesBackHitMonstersFlashBackAndCloudsScrollOn()
     {
         Fight();
         Camera cam = Camera.main;
@@ -62,16 +92,6 @@ public class ItemTests : GameTest
         Wait(0.2f);
         Assert.Equal(new Vector3(0, 1.01f, -10), cam.transform.position);
 
-        Spawn("Hit", 2, 0);
-        Spawn("FlyingArmorPiece", 2, 0).GetComponent<ArmorPiece>().sprite = Build.BlankSprite;
-        Wait(0.2f);
-        Assert.Equal(1, Count("Hit(Clone)"));
-        Assert.True(All<ArmorPiece>().Single().transform.position.y != 0);
-        Wait(0.2f);
-        Assert.Equal(0, Count("Hit(Clone)"));
-        Wait(1.7f);
-        Assert.Empty(All<ArmorPiece>());
-
         Monster goblin = Goblin(-9);
         goblin.currentHP = 3;
         goblin.Hit(1, 0);
@@ -79,16 +99,6 @@ public class ItemTests : GameTest
         Assert.NotEqual(Color.white, goblin.spriteRenderer.color);
         Wait(0.5f);
         Assert.Equal(Color.white, goblin.spriteRenderer.color);
-
-        Spawn("PowerUpFIRE", 4, -4);
-        Wait(0.1f);
-        Weapon axe = Spawn("Axe", 0, 2).GetComponent<Weapon>();
-        axe.powerUpEffect = CurrentPowerUps.currentPowerUps.GetRandomAttackModifier();
-        axe.angle = 90;
-        Wait(0.1f);
-        Assert.True(All<FadeAlpha>().Length > 1);
-        Wait(1);
-        Assert.True(All<FadeAlpha>().Length < 10);
 
         GameObject clouds = GameObject.Find("Clouds");
         WaitFor(() => GameObject.Find("Clouds(Clone)"), 1, "the next strip of clouds");
@@ -104,14 +114,46 @@ public class ItemTests : GameTest
         Assert.All(LevelController.level.currentLevel.waves, w => Assert.All(w.actionList, a =>
             Assert.Equal(SpawnObject.Objects.RANDOM_MONSTER, Assert.Single(a.toSpawn).obj)));
         Assert.Equal(3, LevelController.level.currentLevel.waves[2].actionList.Count);
-        Play(() => LevelController.level.wave == 4, 150);
-        Assert.NotEqual(LevelController.Status.COMPLETED, LevelController.level.status);
+        LevelController.level.currentLevel.waves.RemoveRange(2, LevelController.level.currentLevel.waves.Count - 2);
+        Play(() => LevelController.level.wave == 2 && LevelController.level.status == LevelController.Status.BOOSTER || LevelController.level.levelCompleted, 150);
+        Assert.False(LevelController.level.levelCompleted);
+    }
+
+    /// <summary>A prefab of a projectile thrown at a target, built as the level builds its weapons; nothing in the game throws one.</summary>
+    static T AimedProjectile<T>(Transform prefabs, float damage) where T : WeaponController
+    {
+        GameObject go = Build.Go(typeof(T).Name, prefabs);
+        go.tag = "Weapon";
+        Build.Body(go, 0);
+        Build.Box(go, 0.5f, 0.5f, true);
+        return Build.Add<T>(go, w =>
+        {
+            w.sprite = Build.Art(go);
+            w.audioPlayer = AudioPlayer.audioPlayer.audioController;
+            w.hitEffect = EffectLibrary.effectLibrary.GetEffectByName("Hit");
+            w.stuckEffect = EffectLibrary.effectLibrary.GetEffectByName("DirtSplash");
+            w.movementSpeed = 10;
+            w.damage = damage;
+            w.bounceAngular = 1;
+            w.fadeTime = 1;
+        });
     }
 
     [Fact]
-    public void ProjectilesThrownAtATargetActOnAGoblin()
+    public void AimedProjectilesActOnAGoblinAndCountCombosThatAMissResets()
     {
         Fight();
+        Transform prefabs = Build.Prefabs("Projectiles");
+        AimedProjectile<Ball>(prefabs, 1);
+        AimedProjectile<Bomb>(prefabs, 1).explosion = EffectLibrary.effectLibrary.GetEffectByName("Explosion");
+        Axecalibur axecalibur = AimedProjectile<Axecalibur>(prefabs, 4);
+        axecalibur.initialCollider = axecalibur.GetComponent<BoxCollider2D>();
+        axecalibur.normalCollider = Build.Box(axecalibur.gameObject, 0.3f, 0.3f, true);
+        axecalibur.normalCollider.enabled = false;
+        axecalibur.smokeEffect = EffectLibrary.effectLibrary.GetEffectByName("SmokeAir");
+        axecalibur.burstPoint = axecalibur.transform;
+        Build.Placeholders();
+
         Monster goblin = Goblin(-6);
         goblin.currentHP = 10;
         Ball ball = Spawn("Ball", -3, -2).GetComponent<Ball>();
@@ -128,7 +170,13 @@ public class ItemTests : GameTest
         WaitFor(() => axe.damage == 2, 1, "the axe's burst");
         Assert.Equal(hp - 4, goblin.currentHP);
         Assert.True(axe.normalCollider.enabled);
+        Wait(0.1f);
+        int combo = LevelController.level.currentCombo;
+        Assert.True(combo > 1);
+        Assert.Equal("x" + combo, TextOf("ComboPopup(Clone)"));
+        Assert.Equal(combo, LevelController.level.highestCombo);
         WaitFor(() => !axe.initialCollider.enabled && !axe.normalCollider.enabled, 3, "the axe stuck in the floor");
+        Assert.NotEqual(0, LevelController.level.currentCombo);
         WaitFor(() => !axe, 1.5f, "the axe faded");
 
         Bomb bomb = Spawn("Bomb", -3, -2).GetComponent<Bomb>();
@@ -138,5 +186,8 @@ public class ItemTests : GameTest
         Explosion explosion = All<Explosion>().Single();
         Assert.True(explosion.coins);
         Assert.Equal(Explosion.Size.LARGE, explosion.size);
+
+        Spawn("Axecalibur", -3, -3.6f).GetComponent<Axecalibur>().target = new Vector3(-4, -10, 0);
+        WaitFor(() => LevelController.level.currentCombo == 0, 2, "the miss");
     }
 }

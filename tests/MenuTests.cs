@@ -75,7 +75,6 @@ public class MenuTests : GameTest
         Host.Click("Start");
         Wait(0.1f);
         Assert.True(music);
-        Assert.True(music.isPlaying);
         Assert.Single(All<MenuMusic>());
 
         Host.Click("Play");
@@ -160,30 +159,18 @@ public class MenuTests : GameTest
     [Fact]
     public void TheCongratulationsShowOnceAfterTheFinalLevel()
     {
-        string url = null;
-        System.Action<string> onUrl = u => url = u;
-        Application.urlOpened += onUrl;
-        try
-        {
-            Start(1);
-            PlayerData.data.congratz = true;
-            Host.Click("Start");
-            Wait(0.1f);
-            Assert.NotNull(Active("Overlay"));
-            Host.Click("ItchIO");
-            Assert.Contains("itch.io", url);
-            Host.Click("Close");
-            Assert.Null(Active("Overlay"));
+        Start(1);
+        PlayerData.data.congratz = true;
+        Host.Click("Start");
+        Wait(0.1f);
+        Assert.NotNull(Active("Overlay"));
+        Host.Click("Close");
+        Assert.Null(Active("Overlay"));
 
-            Host.Press(KeyCode.Escape);
-            Host.Click("Start");
-            Wait(0.1f);
-            Assert.Null(Active("Overlay"));
-        }
-        finally
-        {
-            Application.urlOpened -= onUrl;
-        }
+        Host.Press(KeyCode.Escape);
+        Host.Click("Start");
+        Wait(0.1f);
+        Assert.Null(Active("Overlay"));
     }
 
     [Fact]

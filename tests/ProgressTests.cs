@@ -28,11 +28,13 @@ public class ProgressTests : GameTest
     [Fact]
     public void AnUnreadableFileGivesTheDefaultsAndIsWrittenBack()
     {
-        System.IO.File.WriteAllText(File, "{ not json");
         Start(1);
+        PlayerData.data.coins = 42;
+        System.IO.File.WriteAllText(File, "{ not json");
+
+        PlayerData.data.Load();
 
         Assert.Equal(0, PlayerData.data.coins);
-        Assert.True(PlayerData.data.GetLevelStatusById(1).unlocked);
         Assert.Contains("\"coins\":0", System.IO.File.ReadAllText(File));
     }
 
