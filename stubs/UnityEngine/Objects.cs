@@ -93,19 +93,19 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(this, found, includeInactive);
+            Collect(this, found);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
+        static void Collect<T>(GameObject go, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!go.activeInHierarchy) return;
             foreach (Component c in go.components)
                 if (c is T t && !c.destroyed) found.Add(t);
-            foreach (Transform child in go.transform.children) Collect(child.gameObject, found, includeInactive);
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, found);
         }
 
         /// <summary>Calls the named method on every script of this object; the value goes to a method that takes one.</summary>
@@ -140,7 +140,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             owner.SendMessage(methodName, value, options);
 
@@ -172,12 +172,10 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation(this, methodName, Engine.time + time, 0));
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invocation(this, methodName, Engine.time + time, repeatRate));
-        public void CancelInvoke() => CancelInvoke(null);
-
         public void CancelInvoke(string methodName)
         {
             foreach (Engine.Invocation i in Engine.invokes)
-                if (i.owner == (object)this && (methodName is null || i.method == methodName)) i.done = true;
+                if (i.owner == (object)this && i.method == methodName) i.done = true;
         }
     }
 

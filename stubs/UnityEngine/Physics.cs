@@ -42,8 +42,6 @@ namespace UnityEngine
         public bool isTrigger;
         public Vector2 offset;
 
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-
         internal Vector2 Center => transform.TransformPoint(offset);
 
         internal abstract bool OverlapPoint(Vector2 point);
@@ -130,7 +128,7 @@ namespace UnityEngine
 
     public sealed class Collision2D
     {
-        public readonly Collider2D collider;
+        readonly Collider2D collider;
 
         internal Collision2D(Collider2D collider) { this.collider = collider; }
 
@@ -144,7 +142,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        internal static Vector2 gravity = new Vector2(0, -9.81f);
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
         internal static List<Collider2D> Live()
@@ -161,7 +159,7 @@ namespace UnityEngine
             foreach (Component c in Engine.components.ToArray())
                 if (c is Rigidbody2D body && !body.destroyed && body.gameObject.activeInHierarchy) body.Step(dt);
             List<Collider2D> cols = Live();
-            Rigidbody2D[] bodies = cols.Select(c => c.attachedRigidbody).ToArray();
+            Rigidbody2D[] bodies = cols.Select(c => c.GetComponentInParent<Rigidbody2D>()).ToArray();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)

@@ -4,9 +4,9 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public int pixelWidth = 1280, pixelHeight = 720;
+        const int pixelWidth = 1280, pixelHeight = 720;
 
-        public float aspect => pixelWidth / (float)pixelHeight;
+        internal float aspect => pixelWidth / (float)pixelHeight;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main =>
@@ -86,7 +86,7 @@ namespace UnityEngine
         public float length;
         readonly List<AnimationEvent> clipEvents = new List<AnimationEvent>();
 
-        public AnimationEvent[] events => clipEvents.ToArray();
+        internal AnimationEvent[] events => clipEvents.ToArray();
 
         internal readonly List<(float time, bool enabled)> colliderSwitches = new List<(float, bool)>();
 
@@ -185,13 +185,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The legacy animation component: Play only marks it playing.</summary>
+    /// <summary>The legacy animation component: nothing is animated here.</summary>
     public sealed class Animation : Behaviour
     {
-        [NonSerialized] bool playing;
-
-        public bool isPlaying => playing;
-
-        public bool Play() => playing = true;
+        public void Play() { }
     }
 }

@@ -9,10 +9,10 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; internal set; }
+        internal static float unscaledTime { get; set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get; internal set; }
+        public static float fixedDeltaTime { get; } = 0.02f;
+        internal static int frameCount { get; set; }
 
         internal static void Set(double now, float delta)
         {
@@ -21,7 +21,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Mouse0, Mouse1, Mouse2 }
+    public enum KeyCode { Escape, Mouse1 }
 
     /// <summary>Input that the host sets; a press counts as down for the one frame after it.</summary>
     public static class Input
@@ -66,8 +66,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.WriteLine("error: " + message);
-        public static void LogException(Exception exception) => Console.WriteLine("exception: " + exception);
+        internal static void LogError(object message) => Console.WriteLine("error: " + message);
+        internal static void LogException(Exception exception) => Console.WriteLine("exception: " + exception);
     }
 
     public static class Application
@@ -118,8 +118,7 @@ namespace UnityEngine
             }
         }
 
-        public static string ToJson(object obj, bool prettyPrint = false) =>
-            JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(options) { WriteIndented = prettyPrint });
+        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
 
         public static T FromJson<T>(string json)
         {

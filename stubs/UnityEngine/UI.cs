@@ -4,9 +4,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    /// <summary>Calls its persistent calls (what the inspector holds, copied with the object) and then its listeners.</summary>
+    /// <summary>Calls its persistent calls: what the inspector holds, copied with the object.</summary>
     [Serializable]
     public class UnityEvent
     {
@@ -19,9 +17,6 @@ namespace UnityEngine.Events
         }
 
         [SerializeField] List<PersistentCall> calls = new List<PersistentCall>();
-        [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => listeners.Add(call);
 
         /// <summary>A call of a public method of the target, with a string argument where the method takes one.</summary>
         public void AddPersistentListener(Object target, string methodName, string argument = null) =>
@@ -37,7 +32,6 @@ namespace UnityEngine.Events
                 object[] args = m.GetParameters().Select(p => call.argument ?? p.DefaultValue).ToArray();
                 Engine.Guard(() => m.Invoke(call.target, args));
             }
-            foreach (UnityAction listener in listeners.ToArray()) Engine.Guard(() => listener());
         }
     }
 }
