@@ -15,7 +15,7 @@ public class Ball : WeaponController {
         // would skew the rebound.
         rBody.velocity = Vector2.zero;
 
-        transform.right = Vector3.Reflect(transform.position, Vector2.right).normalized;
+        transform.right = Vector3.Reflect(transform.right, Vector2.right).normalized;
         rBody.AddRelativeForce(Vector2.right * movementSpeed);
         // Clamps speed to exactly movementSpeed whatever the added force produced.
         rBody.velocity = movementSpeed * rBody.velocity.normalized;

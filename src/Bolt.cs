@@ -122,9 +122,8 @@ public class Bolt : MonoBehaviour {
             rBody.gravityScale = 1f;
             rBody.velocity = Vector2.zero;
 
-            // Scalar binds before subtraction: the force is position minus 150 times the bolt's
-            // own position.
-            rBody.AddForce(position - transform.position * 150f);
+            // The push points away from the deflector.
+            rBody.AddForce((transform.position - position) * 150f);
             sprite.GetComponent<Animator>().SetBool("rotate", true);
         }
     }

@@ -61,10 +61,10 @@ public class Crate : MonoBehaviour
 
     IEnumerator OpenCrate()
     {
-        yield return new WaitForSeconds(0.05f);
         // Collider off and kinematic body stop a second landing from starting another open.
         this.GetComponent<Collider2D>().enabled = false;
         this.rBody.isKinematic = true;
+        yield return new WaitForSeconds(0.05f);
 
         Instantiate(EffectLibrary.effectLibrary.GetEffectByName("Hit"), transform.position, Quaternion.identity);
 

@@ -238,7 +238,7 @@ public class FlyingCrossbowGoblin : Monster {
                     GetComponent<BoxCollider2D>().enabled = false;
                     spriteRenderer.GetComponent<Animator>().SetBool("fallBack", false);
                     spriteRenderer.GetComponent<Animator>().SetBool("fallFront", false);
-                    EffectLibrary.effectLibrary.GetEffectByName("GroundSmoke");
+                    Instantiate(EffectLibrary.effectLibrary.GetEffectByName("GroundSmoke"), transform.position, Quaternion.identity);
                     AudioPlayer.audioPlayer.PlaySound(hitGround, 1);
                     shadow.SetActive(true);
                     break;
@@ -259,7 +259,7 @@ public class FlyingCrossbowGoblin : Monster {
                     rBody.velocity = Vector2.zero;
                     GetComponent<BoxCollider2D>().enabled = false;
 
-                    EffectLibrary.effectLibrary.GetEffectByName("GroundSmoke");
+                    Instantiate(EffectLibrary.effectLibrary.GetEffectByName("GroundSmoke"), transform.position, Quaternion.identity);
 
                     shadow.SetActive(true);
 

@@ -87,8 +87,8 @@ public class FlyingPig : MonoBehaviour
         }
         else
         {
-            // Upward speed is per frame, not scaled by deltaTime.
-            transform.Translate(Vector2.up * movementSpeed);
+            // Upward speed is per frame, scaled by timeScale.
+            transform.Translate(Vector2.up * movementSpeed * Time.timeScale);
         }
        
     }

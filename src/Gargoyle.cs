@@ -109,7 +109,7 @@ public class Gargoyle : Monster
                     // Translate works in the local space it faces.
                     posMod = -1;
                 }
-                transform.Translate((target - new Vector2(transform.position.x * posMod, transform.position.y)).normalized * speedMod * Time.timeScale);
+                transform.Translate(new Vector2((target.x - transform.position.x) * posMod, target.y - transform.position.y).normalized * speedMod * Time.timeScale);
             }
 
 
@@ -278,6 +278,7 @@ public class Gargoyle : Monster
                     rBody.velocity = Vector3.zero;
                     GetComponent<BoxCollider2D>().enabled = false;
                     GameObject smokeEffect = EffectLibrary.effectLibrary.GetEffectByName("GroundSmoke");
+                    Instantiate(smokeEffect, transform.position, Quaternion.identity);
                     shadow.SetActive(true);
                     Instantiate(EffectLibrary.effectLibrary.GetEffectByName("IceCrushEffect"), transform.position, Quaternion.identity);
                     // Frozen ground impact destroys it straight away instead of going through Die.

@@ -85,9 +85,9 @@ public class GobletFlying : Monster
         }
         else
         {
-            // The climb is per frame with no time scaling; once flyUp is set the goblet never
+            // The climb is per frame, scaled by timeScale; once flyUp is set the goblet never
             // returns to floating.
-            transform.Translate(Vector2.up * movementSpeed);
+            transform.Translate(Vector2.up * movementSpeed * Time.timeScale);
         }
     }
 

@@ -30,7 +30,7 @@ public class Level : MonoBehaviour {
 		// many, and i + 1 passes a 1-based wave number.
 		if (endlessLevel) {
 			for (int i = 0; i < waves.Count; i++) {
-				GameObject wavesGO = Instantiate(new GameObject(), transform.position, Quaternion.identity);
+				GameObject wavesGO = new GameObject();
 				wavesGO.AddComponent<Wave>();
 				Wave tmpWave = wavesGO.GetComponent<Wave>();
 				tmpWave.createRandomizedData(i+1);

@@ -466,11 +466,11 @@ public class LevelController : MonoBehaviour
 
 	/// <summary>
 	/// Takes the wave at the current index before incrementing, so wave ends up as the 1-based
-	/// number shown in the banner.
+	/// number shown in the banner; past its last wave an endless level plays that one again.
 	/// </summary>
 	IEnumerator CountdownWave ()
 	{
-		currentWave = currentLevel.waves [wave];
+		currentWave = currentLevel.waves [Mathf.Min (wave, currentLevel.waves.Count - 1)];
 		wave++;
 		waveCountdown = true;
 
@@ -594,15 +594,15 @@ public class LevelController : MonoBehaviour
 
 	/// <summary>
 	/// If a transformation is active it is ended first and given a second to play out. gameOver is
-	/// set only after that wait, so CheckStatus may start this coroutine again in the meantime.
+	/// set before that wait, so CheckStatus does not start this coroutine again in the meantime.
 	/// </summary>
 	IEnumerator GameOver ()
 	{
+		gameOver = true;
 		if (Herrmann.herrmann.schwermann) {
 			Herrmann.herrmann.EndTransformation ();
 			yield return new WaitForSeconds (1.0f);
 		}
-		gameOver = true;
 		Herrmann.herrmann.LoseAnimation ();
 		gameOverSpotlight.SetActive (true);
         MusicController.musicController.audioSrc.Stop();

@@ -281,8 +281,9 @@ public class Monster : MonoBehaviour
 
 	public virtual void Crushed()
 	{
-		if (frozen)
+		if (frozen && !dead)
 		{
+			dead = true;
 			LevelController.level.UnregisterMonster();
 			Instantiate(ItemLibrary.itemLibrary.GetItemByName("Coin"), transform.position, Quaternion.identity);
 
@@ -600,13 +601,12 @@ public class Monster : MonoBehaviour
 
 	protected virtual void TakePigFromStack()
 	{
-		if (!currentPig)
+		if (!currentPig && !blownAway && !dead && !frozen && !shocked)
 		{
 			GameObject _pig;
-			// Stack.TakePig is called before the dead or blown-away check, so a pig taken here by
-			// a dead monster is not reattached.
+			// A dead, blown-away, frozen or shocked monster takes no pig from the stack.
 			_pig = Stack.stack.TakePig();
-			if (_pig && !blownAway && !dead)
+			if (_pig)
 			{
 				LevelController.level.noPigTouched = false;
 				currentPig = _pig;
@@ -656,8 +656,8 @@ public class Monster : MonoBehaviour
 			shockTimeLeft = 0;
 			spriteRenderer.GetComponent<Animator>().SetBool("shocked", false);
 			// Ending a shock deals one point of damage, which can finish a monster left at zero HP
-			// by a hit during the shock.
-			Hit(1, 0.2f);
+			// by a hit during the shock; that point pierces armor.
+			Hit(1, 0.2f, false, currentHP <= 0);
 		}
 	}
 

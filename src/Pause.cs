@@ -23,12 +23,14 @@ public class Pause : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-
+		if (pauseCountdown != 0) {
+			PauseCountdown();
+		}
 	}
 
 	private void PauseCountdown() {
 		if (pauseCountdown > 0) {
-			pauseCountdown -= Time.deltaTime;
+			pauseCountdown -= Time.unscaledDeltaTime;
 		}
 		else {
 			pauseCountdown = 0;
@@ -37,7 +39,7 @@ public class Pause : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Zero time scale freezes Time.deltaTime too; a time above zero only sets the countdown.
+	/// Zero time scale freezes Time.deltaTime too, so a time above zero counts down in real time.
 	/// </summary>
 	public void PauseGame(float time = 0) {
 		if (time > 0) {

@@ -183,6 +183,7 @@ public class Pig : MonoBehaviour
 		anim.SetBool("laydown", true);
 		anim.SetBool("carried", false);
 		carried = false;
+		currentWalkbackCountdown = walkBackCountdown;
 	}
 
 	public void BumpedOut()
@@ -202,8 +203,8 @@ public class Pig : MonoBehaviour
 		{
 			case "Stack":
 
-				// AddPig returning true means the stack is full, so the pig is removed instead of
-				// sitting.
+				// AddPig returning true means the pig joined the stack, so it is removed instead of
+				// sitting; its collider goes off at once so that it is not added again.
 				bool stackFull = Stack.stack.AddPig();
 
 				//sound
@@ -212,6 +213,7 @@ public class Pig : MonoBehaviour
 
 				if (stackFull)
 				{
+					GetComponent<BoxCollider2D>().enabled = false;
 					Destroy(gameObject);
 				}
 				else
@@ -237,8 +239,8 @@ public class Pig : MonoBehaviour
 		{
 			case "Stack":
 
-				// Runs every physics step while overlapping the stack, so AddPig and the sound
-				// repeat until the pig leaves or is destroyed.
+				// Runs every physics step while overlapping the stack, so a pig beside a full stack
+				// tries again, with its sound, until it gets on.
 				bool stackFull = Stack.stack.AddPig();
 
 				//sound
@@ -247,6 +249,7 @@ public class Pig : MonoBehaviour
 
 				if (stackFull)
 				{
+					GetComponent<BoxCollider2D>().enabled = false;
 					Destroy(gameObject);
 				}
 				else

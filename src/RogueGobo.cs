@@ -69,8 +69,8 @@ public class RogueGobo : Monster
             stealingPig = true;
             FocusHerrmann();
             moving = false;
-            // Clearing "hidden" on the animator brings the gobo out of hiding; the hidden field
-            // itself is not reset here.
+            // Clearing "hidden" brings the gobo out of hiding.
+            hidden = false;
             spriteRenderer.GetComponent<Animator>().SetBool("hidden", false);
         }
         else

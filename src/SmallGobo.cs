@@ -48,13 +48,13 @@ public class SmallGobo : Monster {
 	}		
 			
 	/// <summary>
-	/// Taking from the stack only checks blown away and dead, not frozen or shocked. A pig is
-	/// removed from the stack before those checks.
+	/// A pig is removed from the stack only by a monster that is not blown away, dead, frozen or
+	/// shocked.
 	/// </summary>
 	protected override void TakePigFromStack() {
-		if (!currentPig) {
+		if (!currentPig && !blownAway && !dead && !frozen && !shocked) {
 			GameObject pig = Stack.stack.TakePig ();
-			if (pig && !blownAway && !dead) {
+			if (pig) {
 				LevelController.level.noPigTouched = false;
 				currentPig = pig;
 				currentPig.GetComponent<Pig> ().PickUp (gameObject, true);

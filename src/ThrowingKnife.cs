@@ -93,7 +93,7 @@ public class ThrowingKnife : MonoBehaviour
             deflected = true;
             rBody.gravityScale = 1f;
             rBody.velocity = Vector3.zero;
-            rBody.AddForce(position - transform.position * 150f);
+            rBody.AddForce((transform.position - position) * 150f);
             sprite.GetComponent<Animator>().SetBool("rotate", true);
         }
     }

@@ -143,6 +143,7 @@ public class WeaponController : MonoBehaviour {
 	}
 
 	protected virtual void Bounce() {
+		bounced = true;
 		rBody.gravityScale = 1;
 		float direction;
 		if (transform.right.x > 0) {

@@ -83,6 +83,20 @@ public class CastTests : GameTest
         WaitFor(() => Stunned, 3, "the stun");
         rogue.stealPigCountdown = 0.5f;
         WaitFor(() => Stack.stack.size == 7, 20, "the rogue stealing a pig");
+
+        rogue = Monster<RogueGobo>("Rogue", -11, setup: r => r.stealPigCountdown = 0.5f);
+        WaitFor(() => rogue.transform.position.x > -4, 15, "the rogue near the centre");
+        Pig pig = Spawn("Pig", -2, -4.15f).GetComponent<Pig>();
+        pig.laydown = true;
+        WaitFor(() => pig.transform.parent == rogue.transform, 9, "the rogue taking the lying pig");
+
+        Level.AddRage(true);
+        Host.Press(KeyCode.Mouse1);
+        ThrowingKnife knife = Spawn("ThrowingKnife", -3, -1).GetComponent<ThrowingKnife>();
+        knife.target = Herrmann.herrmann.transform.position;
+        WaitFor(() => knife.GetComponent<Rigidbody2D>().gravityScale == 1, 3, "the knife bouncing off the transformed hero");
+        Wait(0.2f);
+        Assert.True(knife.GetComponent<Rigidbody2D>().velocity.x < 0);
     }
 
     [Fact]
@@ -96,6 +110,14 @@ public class CastTests : GameTest
         Pig pig = Assert.Single(All<Pig>());
         Assert.Null(pig.transform.parent);
         Assert.False(pig.carried);
+
+        small.Hit(small.currentHP, 0);
+        small = Monster<SmallGobo>("SmallGoblin", -6.5f);
+        pig = Spawn("Pig", -6, -4.15f).GetComponent<Pig>();
+        WaitFor(() => pig.carried, 1, "the walking pig taken");
+        small.Hit(1, 0);
+        Wait(1);
+        Assert.False(pig.walking);
     }
 
     [Fact]
@@ -112,18 +134,30 @@ public class CastTests : GameTest
         Spawn("Axe", -6, 0);
         Wait(0.3f);
         Assert.Equal(1, bolt.GetComponent<Rigidbody2D>().gravityScale);
+
+        bolt = Spawn("Bolt", 6, 0).GetComponent<Bolt>();
+        bolt.target = Herrmann.herrmann.transform.position;
+        Spawn("Axe", 5.7f, 0);
+        Engine.Frame(Time.fixedDeltaTime);
+        Engine.Frame(Time.fixedDeltaTime);
+        Assert.True(bolt.GetComponent<Rigidbody2D>().velocity.x > 0);
     }
 
     [Fact]
     public void TheGargoyleDivesAtALoosePig()
     {
-        Fight();
-        Pig pig = Spawn("Pig", -5, -4.15f).GetComponent<Pig>();
-        pig.laydown = true;
-        Gargoyle gargoyle = Monster<Gargoyle>("Gargoyle", -9, 3);
-        WaitFor(() => gargoyle.diving, 5, "the dive");
-        WaitFor(() => pig.transform.parent == gargoyle.transform, 5, "the pig taken");
-        Assert.Equal(8, Stack.stack.size);
+        foreach (int side in new[] { -1, 1 })
+        {
+            Fight();
+            Pig pig = Spawn("Pig", 5 * side, -4.15f).GetComponent<Pig>();
+            pig.laydown = true;
+            Gargoyle gargoyle = Monster<Gargoyle>("Gargoyle", 9 * side, 3);
+            WaitFor(() => gargoyle.diving, 5, "the dive");
+            WaitFor(() => gargoyle.transform.position.y < 0, 2, "the dive halfway down");
+            Assert.True(Mathf.Abs(gargoyle.transform.position.x - pig.transform.position.x) > 0.5f);
+            WaitFor(() => pig.transform.parent == gargoyle.transform, 5, "the pig taken");
+            Assert.Equal(8, Stack.stack.size);
+        }
     }
 
     [Fact]

@@ -19,6 +19,12 @@ public class ItemTests : GameTest
         ExplosivBarrel barrel = All<ExplosivBarrel>().First();
         Assert.Equal(-3.8f, barrel.transform.position.y, 2);
 
+        int pigs = LevelController.level.currentPigAmount;
+        Crate crate = Spawn("Crate", barrel.transform.position.x + 0.7f, -3.905f).GetComponent<Crate>();
+        crate.predefinedPowerUp = PowerUp.powerUpType.PIG;
+        Wait(0.5f);
+        Assert.Equal(pigs + 1, LevelController.level.currentPigAmount);
+
         Monster goblin = Goblin(barrel.transform.position.x + System.Math.Sign(barrel.transform.position.x) * 0.5f);
         for (int i = 0; i < 120 && barrel; i++)
         {
@@ -117,6 +123,9 @@ public class ItemTests : GameTest
         LevelController.level.currentLevel.waves.RemoveRange(2, LevelController.level.currentLevel.waves.Count - 2);
         Play(() => LevelController.level.wave == 2 && LevelController.level.status == LevelController.Status.BOOSTER || LevelController.level.levelCompleted, 150);
         Assert.False(LevelController.level.levelCompleted);
+        WaitFor(() => InGameUI.ui.boosterSelection.activeSelf, 3, "the booster selection");
+        Host.Click("d");
+        WaitFor(() => LevelController.level.status == LevelController.Status.SPAWNING, 4, "a third wave");
     }
 
     /// <summary>A prefab of a projectile thrown at a target, built as the level builds its weapons; nothing in the game throws one.</summary>
@@ -163,6 +172,12 @@ public class ItemTests : GameTest
         Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x > 0);
         Assert.Equal(1, LevelController.level.currentCombo);
         Object.Destroy(ball.gameObject);
+        ball = Spawn("Ball", -9, -3).GetComponent<Ball>();
+        ball.target = goblin.transform.position;
+        WaitFor(() => goblin.currentHP == 8, 1, "the ball's hit from behind");
+        Wait(0.05f);
+        Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x < 0);
+        Object.Destroy(ball.gameObject);
 
         Axecalibur axe = Spawn("Axecalibur", -3, -2).GetComponent<Axecalibur>();
         axe.target = goblin.transform.position;
@@ -171,6 +186,7 @@ public class ItemTests : GameTest
         Assert.Equal(hp - 4, goblin.currentHP);
         Assert.True(axe.normalCollider.enabled);
         Wait(0.1f);
+        Assert.InRange(axe.GetComponent<Rigidbody2D>().velocity.magnitude, 0, 3);
         int combo = LevelController.level.currentCombo;
         Assert.True(combo > 1);
         Assert.Equal("x" + combo, TextOf("ComboPopup(Clone)"));
@@ -179,6 +195,7 @@ public class ItemTests : GameTest
         Assert.NotEqual(0, LevelController.level.currentCombo);
         WaitFor(() => !axe, 1.5f, "the axe faded");
 
+        goblin = Goblin(-6);
         Bomb bomb = Spawn("Bomb", -3, -2).GetComponent<Bomb>();
         bomb.target = goblin.transform.position;
         WaitFor(() => goblin.dead, 1, "the bomb");

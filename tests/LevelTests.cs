@@ -184,6 +184,15 @@ public class LevelTests : GameTest
         Input.SetButton("Fire1", true);
         Wait(0.1f);
         Assert.NotEmpty(All<Weapon>());
+
+        Input.SetButton("Fire1", false);
+        Level.AddRage(true);
+        Host.Press(KeyCode.Mouse1);
+        WaitFor(() => !Herrmann.herrmann.transforming, 4, "the second transformation");
+        Level.LostPig(Level.currentPigAmount);
+        Wait(0.5f);
+        Assert.Null(Active("GameOverSpotlight"));
+        WaitFor(() => Active("GameOverSpotlight"), 1, "the game over after the transformation's second");
     }
 
     [Fact]
@@ -248,6 +257,12 @@ public class LevelTests : GameTest
         Host.Click("Resume");
         Wait(1);
         Assert.True(goblin.transform.position.x > x);
+
+        Pause.pause.PauseGame(1);
+        Wait(0.9f);
+        Assert.Equal(0, Time.timeScale);
+        Wait(0.2f);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
@@ -343,7 +358,10 @@ public class LevelTests : GameTest
         {
             Spawn("Pig", 6 + i, -4.15f);
         }
-        WaitFor(() => Stack.stack.size == 10, 10, "ten pigs");
+        for (int i = 0; i < 200 && Stack.stack.size < 10; i++)
+        {
+            Engine.Frame(0.05f);
+        }
         Wait(2);
         Assert.Equal(10, Stack.stack.size);
         Assert.Equal(-0.08f, Herrmann.herrmann.transform.position.y, 3);

@@ -105,6 +105,16 @@ public class PowerUpTests : GameTest
         goblin.Freeze(1);
         Wait(1.1f);
         Assert.False(goblin.frozen);
+
+        goblin = Goblin(-6);
+        goblin.currentHP = 1;
+        goblin.Freeze(3);
+        int active = LevelController.level.monstersActive;
+        points = LevelController.level.currentPoints;
+        goblin.OnFire(4);
+        goblin.Crushed();
+        Assert.Equal(active - 1, LevelController.level.monstersActive);
+        Assert.Equal(points + goblin.points, LevelController.level.currentPoints);
     }
 
     [Fact]
@@ -127,5 +137,11 @@ public class PowerUpTests : GameTest
         Monster second = Goblin(-7);
         WaitFor(() => second.shocked, 2, "the shock to spread");
         WaitFor(() => first.dead && second.dead, 2, "the end of the shocks");
+
+        Monster armored = Goblin(-7);
+        armored.TakeArmor();
+        armored.Shocked(0.5f);
+        armored.Hit(armored.currentHP, 0, false, true);
+        WaitFor(() => armored.dead, 1, "the armored goblin's end");
     }
 }

@@ -278,6 +278,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             Time.frameCount = 0;
             Time.unscaledTime = 0;
+            Time.unscaledDeltaTime = 0;
             exceptions = 0;
             Input.Clear();
             Physics2D.contacts.Clear();
@@ -294,6 +295,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledTime += realDelta;
+            Time.unscaledDeltaTime = realDelta;
             Input.BeginFrame();
             double scaled = realDelta * Time.timeScale;
             time += scaled;

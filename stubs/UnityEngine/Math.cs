@@ -150,6 +150,7 @@ namespace UnityEngine
         public static float Abs(float f) => MathF.Abs(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Max(float a, float b) => MathF.Max(a, b);
+        public static int Min(int a, int b) => Math.Min(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);

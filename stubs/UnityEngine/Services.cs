@@ -10,6 +10,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         internal static float unscaledTime { get; set; }
+        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; } = 0.02f;
         internal static int frameCount { get; set; }
