@@ -23,13 +23,13 @@ public class Pause : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		if (pauseCountdown != 0) {
+		if (pauseCountdown > 0) {
 			PauseCountdown();
 		}
 	}
 
 	private void PauseCountdown() {
-		if (pauseCountdown > 0) {
+		if (pauseCountdown > Time.unscaledDeltaTime) {
 			pauseCountdown -= Time.unscaledDeltaTime;
 		}
 		else {
