@@ -51,21 +51,21 @@ public class AirDropItems : Booster
 
         for (int i = 0; i < amountToDrop; i++)
         {
-            float xMovement;
+            float xPosition;
             // Each item picks a random area, then a random x inside it; with no areas every item
             // falls at x 0.
             if (this.dropAreas.Count > 0)
             {
                 DropRange dropRange = dropAreas[Random.Range(0, dropAreas.Count)];
-                xMovement = Random.Range(dropRange.min, dropRange.max);
+                xPosition = Random.Range(dropRange.min, dropRange.max);
             }
             else
             {
-                xMovement = 0;
+                xPosition = 0;
             }
 
             // Items always start at height 10.5.
-            GameObject item = Instantiate(this.itemToDrop, new Vector2(xMovement, 10.5f), Quaternion.identity);
+            GameObject item = Instantiate(this.itemToDrop, new Vector2(xPosition, 10.5f), Quaternion.identity);
         }
 
         //despawn after drop

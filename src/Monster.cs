@@ -357,18 +357,18 @@ public class Monster : MonoBehaviour
 					}
 
 
-					int _forward;
+					int _knockBackDirection;
 
 					if (direction == "front")
 					{
-						_forward = -1;
+						_knockBackDirection = -1;
 					}
 					else
 					{
-						_forward = 1;
+						_knockBackDirection = 1;
 					}
 
-					StartKnockback(100 * knockBackFactor, 0.1f, _forward);
+					StartKnockback(100 * knockBackFactor, 0.1f, _knockBackDirection);
 				}
 			}
 			// Returns true for any hit on a living monster, even when armor absorbed all damage.
@@ -494,15 +494,15 @@ public class Monster : MonoBehaviour
 			}
 
 			// Blown away outward: right half flies to +x, left half to -x.
-			float _off = 1;
+			float _direction = 1;
 
 			if (transform.position.x < 0)
 			{
-				_off = -1;
+				_direction = -1;
 			}
 
 			rBody.gravityScale = 1;
-			rBody.AddForce(new Vector2(Vector2.right.x * knockBackFactor * _off * 100, Random.Range(1f, 4.1f) * knockBackFactor * 100));
+			rBody.AddForce(new Vector2(Vector2.right.x * knockBackFactor * _direction * 100, Random.Range(1f, 4.1f) * knockBackFactor * 100));
 			spriteRenderer.GetComponent<Animator>().SetTrigger("blownAway");
 		}
 

@@ -205,13 +205,13 @@ public class Pig : MonoBehaviour
 
 				// AddPig returning true means the pig joined the stack, so it is removed instead of
 				// sitting; its collider goes off at once so that it is not added again.
-				bool stackFull = Stack.stack.AddPig();
+				bool addedToStack = Stack.stack.AddPig();
 
 				//sound
 				currentAudioPlayer = Instantiate(audioPlayer, transform.position, Quaternion.identity);
 				currentAudioPlayer.GetComponent<AudioController>().Play(jumpOnStackSounds[Random.Range(0, jumpOnStackSounds.Count)], 1f);
 
-				if (stackFull)
+				if (addedToStack)
 				{
 					GetComponent<BoxCollider2D>().enabled = false;
 					Destroy(gameObject);
@@ -241,13 +241,13 @@ public class Pig : MonoBehaviour
 
 				// Runs every physics step while overlapping the stack, so a pig beside a full stack
 				// tries again, with its sound, until it gets on.
-				bool stackFull = Stack.stack.AddPig();
+				bool addedToStack = Stack.stack.AddPig();
 
 				//sound
 				currentAudioPlayer = Instantiate(audioPlayer, transform.position, Quaternion.identity);
 				currentAudioPlayer.GetComponent<AudioController>().Play(jumpOnStackSounds[Random.Range(0, jumpOnStackSounds.Count)], 1f);
 
-				if (stackFull)
+				if (addedToStack)
 				{
 					GetComponent<BoxCollider2D>().enabled = false;
 					Destroy(gameObject);

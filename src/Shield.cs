@@ -39,10 +39,10 @@ public class Shield : MonoBehaviour
                 var sprites = GetComponentInParent<SpriteRenderer>().GetComponentInParent<Monster>().shield;
                 for (var i = 0; i < sprites.Count; i++)
                 {
-                    var prefab = Instantiate(EffectLibrary.effectLibrary.GetEffectByName("FlyingArmorPiece"),
+                    var armorPiece = Instantiate(EffectLibrary.effectLibrary.GetEffectByName("FlyingArmorPiece"),
                         transform.position, Quaternion.identity);
-                    prefab.GetComponent<ArmorPiece>().sprite = sprites[i];
-                    prefab.transform.right = GetComponentInParent<SpriteRenderer>().GetComponentInParent<Monster>()
+                    armorPiece.GetComponent<ArmorPiece>().sprite = sprites[i];
+                    armorPiece.transform.right = GetComponentInParent<SpriteRenderer>().GetComponentInParent<Monster>()
                         .transform.right;
                 }
 

@@ -119,11 +119,11 @@ public class Weapon : MonoBehaviour {
 	}
 
 	private void CheckForPowerUp() {
-		GameObject coin = CurrentPowerUps.currentPowerUps.GetRandomAttackModifier();
+		GameObject attackModifier = CurrentPowerUps.currentPowerUps.GetRandomAttackModifier();
 		// Random.Range(1, 10.1) over a float gives about a 2 in 9.1 chance, roughly 22 percent, to
 		// take the modifier.
-		if (coin && Random.Range(1, 10.1f) <= 2 && !powerUpEffect) {
-			powerUpEffect = coin;
+		if (attackModifier && Random.Range(1, 10.1f) <= 2 && !powerUpEffect) {
+			powerUpEffect = attackModifier;
 			spriteRenderer.color = new Color(powerUpEffect.GetComponent<PowerUp>().color.r, powerUpEffect.GetComponent<PowerUp>().color.g, powerUpEffect.GetComponent<PowerUp>().color.b, spriteRenderer.color.a);
 		}
 	}
