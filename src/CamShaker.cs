@@ -50,7 +50,7 @@ public class CamShaker : MonoBehaviour
     void StopShaking()
     {
         CancelInvoke("Shaking");
-        cam.transform.localPosition = new Vector3(0f, 1.01f, -10); ;
+        cam.transform.localPosition = new Vector3(0f, 1.01f, -10);
     }
 
     public void Earthquake(float time, float timeScale = 1f)

@@ -153,13 +153,13 @@ public class CurrentPowerUps : MonoBehaviour
     /// <summary>
     /// Matches by object reference, so it works only when the same prefab is passed each time.
     /// </summary>
-    int GetPowerUpIndex(GameObject powerUpType)
+    int GetPowerUpIndex(GameObject powerUp)
     {
         if (activePowerUps.Count > 0)
         {
             for (int i = 0; i < activePowerUps.Count; i++)
             {
-                if (activePowerUps[i].GetComponent<PowerUp>() && activePowerUps[i] == powerUpType)
+                if (activePowerUps[i].GetComponent<PowerUp>() && activePowerUps[i] == powerUp)
                 {
                     return i;
                 }
@@ -185,8 +185,7 @@ public class CurrentPowerUps : MonoBehaviour
 
         if (attackModifierList.Count > 0)
         {
-            GameObject powerUp = attackModifierList[Random.Range(0, attackModifierList.Count)];
-            return powerUp;
+            return attackModifierList[Random.Range(0, attackModifierList.Count)];
         }
 
         return null;

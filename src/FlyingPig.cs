@@ -78,7 +78,7 @@ public class FlyingPig : MonoBehaviour
 
             if (transform.position.y + 0.05f >= startingYPosition + floatingRange)
             {
-                floatDirection = -1; ;
+                floatDirection = -1;
             }
             else if (transform.position.y - 0.05f <= startingYPosition - floatingRange)
             {

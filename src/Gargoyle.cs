@@ -119,7 +119,7 @@ public class Gargoyle : Monster
                 moving = true;
                 diving = false;
                 rising = true;
-                spriteRenderer.GetComponent<Animator>().SetBool("diving", false); ;
+                spriteRenderer.GetComponent<Animator>().SetBool("diving", false);
             }
 
             if (rising)
@@ -208,7 +208,7 @@ public class Gargoyle : Monster
 
             if (transform.position.y + 0.05f >= startingYPosition + floatingRange)
             {
-                floatDirection = -1; ;
+                floatDirection = -1;
             }
             else if (transform.position.y - 0.05f <= startingYPosition - floatingRange)
             {
@@ -277,8 +277,7 @@ public class Gargoyle : Monster
                     rBody.gravityScale = 0;
                     rBody.velocity = Vector3.zero;
                     GetComponent<BoxCollider2D>().enabled = false;
-                    GameObject smokeEffect = EffectLibrary.effectLibrary.GetEffectByName("GroundSmoke");
-                    Instantiate(smokeEffect, transform.position, Quaternion.identity);
+                    Instantiate(EffectLibrary.effectLibrary.GetEffectByName("GroundSmoke"), transform.position, Quaternion.identity);
                     shadow.SetActive(true);
                     Instantiate(EffectLibrary.effectLibrary.GetEffectByName("IceCrushEffect"), transform.position, Quaternion.identity);
                     // Frozen ground impact destroys it straight away instead of going through Die.

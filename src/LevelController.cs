@@ -123,7 +123,7 @@ public class LevelController : MonoBehaviour
 		// Put Objects onto the Scene
 		if (currentLevel.additionalObjects.Count > 0) {
 			for (int i = 0; i < currentLevel.additionalObjects.Count; i++) {
-				GameObject currentObj = (GameObject)Instantiate (currentLevel.additionalObjects [i].obj, new Vector2 (currentLevel.additionalObjects [i].pos.x, currentLevel.additionalObjects [i].pos.y), Quaternion.identity);
+				GameObject currentObj = Instantiate (currentLevel.additionalObjects [i].obj, new Vector2 (currentLevel.additionalObjects [i].pos.x, currentLevel.additionalObjects [i].pos.y), Quaternion.identity);
 				currentObj.transform.localScale = new Vector3 (4, 4, 4);
 			}
 		}
@@ -265,7 +265,7 @@ public class LevelController : MonoBehaviour
 			switch (currentAction.actionType) {
 
 			case WaveAction.ActionType.ADVICE:
-				GameObject newAdvice = (GameObject)Instantiate (adviceBox, Vector2.zero, Quaternion.identity);
+				GameObject newAdvice = Instantiate (adviceBox, Vector2.zero, Quaternion.identity);
 				newAdvice.GetComponent<Advice> ().playerInteractionPosition = currentAction.playerInteractionPosition;
                 newAdvice.GetComponent<Advice>().playerInteraction = currentAction.playerInteraction;                
                 newAdvice.transform.SetParent (InGameUI.ui.transform, false);
@@ -306,11 +306,11 @@ public class LevelController : MonoBehaviour
                             // pairs and then 1 random-side spawn.
                             if(currentAction.position == WaveAction.PositionSelection.BOTH && currentAction.amount - j >= 2)
                             {
-                                GameObject currentSpawnedObjectBothA = (GameObject)Instantiate(SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType(currentAction.toSpawn[0].obj), spawnLeft.position, Quaternion.identity);
+                                GameObject currentSpawnedObjectBothA = Instantiate(SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType(currentAction.toSpawn[0].obj), spawnLeft.position, Quaternion.identity);
                                 Equipment (currentSpawnedObjectBothA, currentAction.toSpawn[0].equip);
                                 PredefinedPowerUp(currentSpawnedObjectBothA, currentAction.toSpawn[0].powerUpType);
 
-                                GameObject currentSpawnedObjectBothB = (GameObject)Instantiate(SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType(currentAction.toSpawn[0].obj), spawnRight.position, Quaternion.identity);
+                                GameObject currentSpawnedObjectBothB = Instantiate(SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType(currentAction.toSpawn[0].obj), spawnRight.position, Quaternion.identity);
                                 Equipment (currentSpawnedObjectBothB, currentAction.toSpawn[0].equip);
                                 PredefinedPowerUp (currentSpawnedObjectBothB, currentAction.toSpawn[0].powerUpType);
 
@@ -343,7 +343,7 @@ public class LevelController : MonoBehaviour
 					            }
 				            }
 
-				            GameObject currentSpawnedObject = (GameObject)Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [0].obj), spawnPosition, Quaternion.identity);                            
+				            GameObject currentSpawnedObject = Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [0].obj), spawnPosition, Quaternion.identity);                            
 				            Equipment (currentSpawnedObject, currentAction.toSpawn [0].equip);
                             PredefinedPowerUp(currentSpawnedObject, currentAction.toSpawn[0].powerUpType);
 
@@ -384,12 +384,12 @@ public class LevelController : MonoBehaviour
                             }
                         } else if (currentAction.position == WaveAction.PositionSelection.BOTH && currentAction.toSpawn.Count - j >= 2) {
 
-                            GameObject currentSpawnedObjectLeft = (GameObject)Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [j].obj), spawnLeft.position, Quaternion.identity);
+                            GameObject currentSpawnedObjectLeft = Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [j].obj), spawnLeft.position, Quaternion.identity);
                             Equipment (currentSpawnedObjectLeft, currentAction.toSpawn [j].equip);
                             PredefinedPowerUp(currentSpawnedObjectLeft, currentAction.toSpawn[j].powerUpType);
                             j++;
 
-                            GameObject currentSpawnedObjectRight = (GameObject)Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [j].obj), spawnRight.position, Quaternion.identity);
+                            GameObject currentSpawnedObjectRight = Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [j].obj), spawnRight.position, Quaternion.identity);
                             Equipment (currentSpawnedObjectRight, currentAction.toSpawn [j].equip);
                             PredefinedPowerUp(currentSpawnedObjectRight, currentAction.toSpawn[j].powerUpType);                  
                             j++;
@@ -403,7 +403,7 @@ public class LevelController : MonoBehaviour
                         }
 
                         if (currentAction.position != WaveAction.PositionSelection.BOTH || currentAction.toSpawn.Count - j < 2) {
-                            GameObject currentSpawnedObject = (GameObject)Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [j].obj), spawnPosition, Quaternion.identity);
+                            GameObject currentSpawnedObject = Instantiate (SpawnableObjectsLibrary.spawnableObjectsLibrary.GetSpawnableObjectByType (currentAction.toSpawn [j].obj), spawnPosition, Quaternion.identity);
                             Equipment (currentSpawnedObject, currentAction.toSpawn [j].equip);
                             PredefinedPowerUp(currentSpawnedObject, currentAction.toSpawn[j].powerUpType);
                             j++;
@@ -441,16 +441,16 @@ public class LevelController : MonoBehaviour
 	/// Shields always come with armor: ARMOR, SHIELD and HEAVY_SHIELD all call TakeArmor before any
 	/// shield is added. Objects without a Monster component are ignored.
 	/// </summary>
-	void Equipment (GameObject go, MonsterSetup.Equipment obj)
+	void Equipment (GameObject go, MonsterSetup.Equipment equipment)
 	{
 		if (go.GetComponent<Monster> ()) {
-			if (obj == MonsterSetup.Equipment.ARMOR || obj == MonsterSetup.Equipment.SHIELD || obj == MonsterSetup.Equipment.HEAVY_SHIELD) {
+			if (equipment == MonsterSetup.Equipment.ARMOR || equipment == MonsterSetup.Equipment.SHIELD || equipment == MonsterSetup.Equipment.HEAVY_SHIELD) {
 				go.GetComponent<Monster> ().TakeArmor ();
 			}
 
-			if (obj == MonsterSetup.Equipment.HEAVY_SHIELD) {
+			if (equipment == MonsterSetup.Equipment.HEAVY_SHIELD) {
 				go.GetComponent<Monster> ().TakeHeavyShield ();
-			} else if (obj == MonsterSetup.Equipment.SHIELD) {
+			} else if (equipment == MonsterSetup.Equipment.SHIELD) {
 				go.GetComponent<Monster> ().TakeShield ();
 			}
 		}

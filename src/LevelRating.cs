@@ -58,7 +58,7 @@ public class LevelRating : MonoBehaviour {
     IEnumerator AddBonus(int scorePoints,string message,Action action = null)
     {
         wait = true;
-        GameObject currentBonus = (GameObject)Instantiate(bonus, Vector2.zero, Quaternion.identity);
+        GameObject currentBonus = Instantiate(bonus, Vector2.zero, Quaternion.identity);
         currentBonus.transform.SetParent(bonusPosition);
         currentBonus.transform.localScale = new Vector2(0.1f,0.1f);
         currentBonus.transform.localPosition = Vector2.zero;

@@ -32,8 +32,7 @@ public class PowerUpLibrary : MonoBehaviour
     {
         // The int overload of Random.Range excludes the upper bound, so every index is valid; an
         // empty list throws here.
-        var randomPowerUp = powerUps[Random.Range(0, powerUps.Count)];
-        return randomPowerUp;
+        return powerUps[Random.Range(0, powerUps.Count)];
     }
 
     public GameObject GetPowerUpByType(PowerUp.powerUpType type)

@@ -29,7 +29,7 @@ public class RogueGobo : Monster
         base.Start();
 
         transformBefore = transform.right;
-        currentHideDelay = hideDelay * 1f;
+        currentHideDelay = hideDelay;
         // Countdown is spread to ±50% of stealPigCountdown, e.g. 10 gives a value between 5 and
         // 15.
         currentStealPigCountdown = Random.Range(stealPigCountdown - stealPigCountdown * 0.5f,

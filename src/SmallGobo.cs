@@ -41,7 +41,7 @@ public class SmallGobo : Monster {
 			currentPig = pig;
 			currentPig.GetComponent<Pig> ().PickUp (gameObject, true);
 			spriteRenderer.GetComponent<Animator> ().SetBool ("carrying", true);
-			currentAudioPlayer = Instantiate (audioPlayer, transform.position, Quaternion.identity) as GameObject;
+			currentAudioPlayer = Instantiate (audioPlayer, transform.position, Quaternion.identity);
 			currentAudioPlayer.GetComponent<AudioController>().Play (takeSounds[Random.Range (0, takeSounds.Count)], 0.6f);
 			Escape ();
 		} 		
@@ -59,7 +59,7 @@ public class SmallGobo : Monster {
 				currentPig = pig;
 				currentPig.GetComponent<Pig> ().PickUp (gameObject, true);
 				spriteRenderer.GetComponent<Animator> ().SetBool ("carrying", true);
-				currentAudioPlayer = Instantiate (audioPlayer, transform.position, Quaternion.identity) as GameObject;
+				currentAudioPlayer = Instantiate (audioPlayer, transform.position, Quaternion.identity);
 				currentAudioPlayer.GetComponent<AudioController>().Play (takeSounds[Random.Range (0, takeSounds.Count)], 0.6f);
 				Escape ();
 			} 

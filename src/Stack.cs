@@ -81,7 +81,7 @@ public class Stack : MonoBehaviour {
 		if (stack.size > 0) {
 			RemovePig ();
 			// The loose pig is placed 1.25 units left or right of x = 0 at y = -3.6.
-			GameObject newPig = Instantiate( LevelController.level.pig, new Vector2 (1.25f * direction, -3.6f), Quaternion.identity) as GameObject;
+			GameObject newPig = Instantiate( LevelController.level.pig, new Vector2 (1.25f * direction, -3.6f), Quaternion.identity);
 			newPig.GetComponent<Pig> ().laydown = true;
 			newPig.GetComponent<Pig> ().BumpedOut ();
 		}
@@ -93,7 +93,7 @@ public class Stack : MonoBehaviour {
 			stack.size--;
 			UpdateStack ();
 			// The taken pig appears at y = 50, high above the screen, with the stack's x position.
-			GameObject newPig = Instantiate( LevelController.level.pig, new Vector2 (transform.position.x, 50f), Quaternion.identity) as GameObject;
+			GameObject newPig = Instantiate( LevelController.level.pig, new Vector2 (transform.position.x, 50f), Quaternion.identity);
 			newPig.GetComponent<Pig> ().laydown = true;
 			return newPig;
 		} else {
